@@ -1,0 +1,4 @@
+namespace VelvaZa.Color.Native;
+
+/// <summary>How separation planes travel from engine to host.</summary>
+public enum PlaneTransport { Psd, SharedMemory }

@@ -1,0 +1,4 @@
+namespace VelvaZa.Color;
+
+/// <summary>Which profile wins when the request and the document disagree.</summary>
+public enum ProfilePriority { OutputIntentFirst, UserOverride, EngineDefault }

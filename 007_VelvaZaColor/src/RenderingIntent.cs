@@ -1,0 +1,6 @@
+namespace VelvaZa.Color;
+
+/// <summary>
+/// The four ICC rendering intents.
+/// </summary>
+public enum RenderingIntent { Perceptual, RelativeColorimetric, Saturation, AbsoluteColorimetric }
