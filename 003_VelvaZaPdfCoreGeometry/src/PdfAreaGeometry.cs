@@ -37,7 +37,7 @@ public static class PdfAreaGeometry
         {
             var fillRequested=options.Part!=PdfGeometryPart.Stroke;var strokeRequested=options.Part!=PdfGeometryPart.Fill;
             var enabled=(fillRequested&&_path.FillRule!=VelvaZa.PdfCore.FillRule.None)||(strokeRequested&&_path.Stroke);
-            _curves=_path.Segments.Any(s=>s.Verb==VelvaZa.PdfCore.PathVerb.CurveTo)||_path.Clips.Any(c=>c.Segments.Any(s=>s.Verb==VelvaZa.PdfCore.PathVerb.CurveTo));
+            _curves=_path.Segments.Any(s=>s.Verb==VelvaZa.PdfCore.PathVerb.Cubic)||_path.Clips.Any(c=>c.Segments.Any(s=>s.Verb==VelvaZa.PdfCore.PathVerb.Cubic));
             Clipper2Lib.Paths64? fill=null,stroke=null;
             var f=Component(fillRequested,_path.FillRule!=VelvaZa.PdfCore.FillRule.None,()=>
             {
@@ -88,7 +88,7 @@ public static class PdfAreaGeometry
         PdfPaintArea Component(bool requested,bool enabled,Func<Clipper2Lib.Paths64> compute,out Clipper2Lib.Paths64? polygons)
         {
             polygons=null;
-            if(!requested)return new(false,enabled,new(VelvaZa.PdfCore.Queries.PdfCoverageState.NotSelected,"Component not requested",Array.Empty<string>()),null,null,null);
+            if(!requested)return new(false,enabled,new(VelvaZa.PdfCore.Queries.PdfCoverageState.NotChecked,"Component not requested",Array.Empty<string>()),null,null,null);
             try
             {
                 // Grid is a divisor in Quantise and a multiplier in Area, so it must be finite and
@@ -126,7 +126,7 @@ public static class PdfAreaGeometry
             }
             // Grid units squared become mm² through (Grid·mmPerUnit)², which is 0.00625² mm² per
             // cell at 0.1 mm. Max clamps a net negative sum to zero.
-            return new(requested,enabled,new(VelvaZa.PdfCore.Queries.PdfCoverageState.Native,"Computed polygonal potential region at declared flattening/grid tolerances; excludes device/visibility effects",Array.Empty<string>()),rings.ToArray(),Math.Max(0,signed)*(Grid*_mmPerUnit)*(Grid*_mmPerUnit),rings.Count==0?null:new(minX,minY,maxX,maxY));
+            return new(requested,enabled,new(VelvaZa.PdfCore.Queries.PdfCoverageState.Verified,"Computed polygonal potential region at declared flattening/grid tolerances; excludes device/visibility effects",Array.Empty<string>()),rings.ToArray(),Math.Max(0,signed)*(Grid*_mmPerUnit)*(Grid*_mmPerUnit),rings.Count==0?null:new(minX,minY,maxX,maxY));
         }
         Clipper2Lib.Paths64 Quantise(IEnumerable<List<VelvaZa.PdfCore.PdfPoint>> paths,bool positive)
         {

@@ -4,7 +4,7 @@ public sealed record PdfPaint(
     string Space,
     IReadOnlyList<double> Components,
     IReadOnlyList<string> SpotNames,
-    PdfObjectId Resource,
+    PdfObjectId? Resource,
     bool IsKnown)
 {
     /// <summary>
@@ -24,7 +24,7 @@ public sealed record ClipConstraint(
     string Kind,
     IReadOnlyList<VectorSegment> Segments,
     FillRule Rule,
-    SourceBinding Source);
+    SourceBinding? Source);
 
 public sealed record StrokeStyle(
     double Width,

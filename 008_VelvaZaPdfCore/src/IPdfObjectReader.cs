@@ -13,6 +13,6 @@ public interface IPdfObjectReader
     string? Name(uint value);
     double? Number(uint value);
     bool? Boolean(uint value);
-    PdfObjectId Identity(uint value);
+    PdfObjectId? Identity(uint value);
     byte[] Decode(uint stream);
 }

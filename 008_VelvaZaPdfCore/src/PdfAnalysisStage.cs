@@ -7,5 +7,7 @@ public enum PdfAnalysisStage
 {
     Queued, Starting, Fingerprinting, Opening, Decoding, Analyzing, Verifying,
     Saving, Finished, ValidatingEdit, Applying, Writing, CheckingOutput,
-    ComputingGeometry, ReadingPageFacts, RenderingSeparations, ComputingProof
+    ComputingGeometry, ReadingPageFacts, RenderingSeparations, ComputingProof,
+    Layers, Geometry, Images, ColorIncompleteClamp, Completing, ColorFinalizing,
+    Pages, PageTree, Finalize, Verify
 }

@@ -25,15 +25,15 @@ public sealed record PaintedPath(
 public sealed record AnalysisIssue(
     string Code,
     string Detail,
-    SourceBinding Source);
+    SourceBinding? Source = null);
 
 public sealed record VectorAnalysis(
     int PageIndex,
     string DocumentSha256,
     IReadOnlyList<PaintedPath> Paths,
     IReadOnlyList<AnalysisIssue> Issues,
-    double UserUnit,
-    int Rotation)
+    double UserUnit = 1,
+    int Rotation = 0)
 {
     /// <summary>
     /// Paths stay unrotated and unscaled, so consumers apply Rotation and UserUnit from this record

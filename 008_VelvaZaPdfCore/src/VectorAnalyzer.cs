@@ -29,7 +29,7 @@ public sealed partial class VectorAnalyzer{
    Walk(p.Contents,p.Resources,st,[],[],0);
    Report();return new VectorAnalysis(p.PageIndex,p.DocumentSha256,_paths.ToArray(),_issues.ToArray(),p.UserUnit,p.Rotation);
   }
-  void Report()=>progress?.Report(new(PdfAnalysisStage.VectorAnalysis,p.PageIndex,Operations:_operators,Painted:_painted,Diagnostics:_issues.Count,Images:_images));
+  void Report()=>progress?.Report(new(PdfAnalysisStage.Analyzing,p.PageIndex,Operations:_operators,Painted:_painted,Diagnostics:_issues.Count,Images:_images));
   void Issue(string code,string detail,SourceBinding? source=null){
    // In image mode every issue reaches the callback, but only the first issue of each code is kept
    // in the result.
@@ -91,7 +91,7 @@ public sealed partial class VectorAnalyzer{
    EmitImage(r.Identity(image),name,width,height,bits,mask,space,r.Get(image,"/Mask")!=0,st.SoftMask||(smask!=0&&r.Name(smask)!="None"),
     r.Boolean(r.Get(image,"/Interpolate"))??false,metadata,st,at);
   }
-  void EmitImage(PdfObjectId image,string name,int? width,int? height,int? bits,bool mask,string? space,bool explicitMask,
+  void EmitImage(PdfObjectId? image,string name,int? width,int? height,int? bits,bool mask,string? space,bool explicitMask,
    bool softMask,bool interpolate,bool metadata,State st,SourceBinding at,bool inline=false){
    if(!metadata)Issue("image-metadata","Image dimensions/bit depth missing or invalid; encoded pixels are not validated",at);
    var sampling=width!=null&&height!=null?VelvaZa.PdfCore.Queries.PdfImageSampling.Calculate(width.Value,height.Value,st.Matrix,p.UserUnit):null;

@@ -30,6 +30,6 @@ public sealed record PdfJobSnapshot(
     string Operation = "vectors")
 {
     /// <summary>Задание завершено и больше не изменится.</summary>
-    public bool IsTerminal => State is PdfJobState.Succeeded or
+    public bool IsTerminal => State is PdfJobState.Completed or
         PdfJobState.Failed or PdfJobState.Cancelled or PdfJobState.Interrupted;
 }

@@ -19,6 +19,6 @@ public sealed record PdfPageFacts(string Format, int Version, string DocumentSha
     /// <summary>
     /// Any issue makes coverage partial. Codes are deduplicated ordinally, in first-seen order.
     /// </summary>
-    public Queries.PdfCoverage Coverage => new(IsComplete ? Queries.PdfCoverageState.Complete : Queries.PdfCoverageState.Partial, "Declared/effective page boxes, allowed inheritance, Rotate/UserUnit and coordinate transforms; no content analysis or production policy", Array.AsReadOnly(Issues.Select(i => i.Code).Distinct(StringComparer.Ordinal).ToArray()));
+    public Queries.PdfCoverage Coverage => new(IsComplete ? Queries.PdfCoverageState.Verified : Queries.PdfCoverageState.Partial, "Declared/effective page boxes, allowed inheritance, Rotate/UserUnit and coordinate transforms; no content analysis or production policy", Array.AsReadOnly(Issues.Select(i => i.Code).Distinct(StringComparer.Ordinal).ToArray()));
     public string CoordinateSpace => "Box rectangles are PDF default page user space, y up; UserUnit and Rotate are applied only by explicit coordinate transforms";
 }

@@ -28,6 +28,9 @@ public static class PdfImageQueries
  static readonly PdfCoverage[] MetadataFacts=[Fact(true,"Declared dimensions and bit depth; no pixel decoding"),Fact(false,"Declared dimensions and bit depth; no pixel decoding","image-metadata-unresolved")];
  static readonly PdfCoverage[] PlacementFacts=[Fact(true,"Original sample grid mapped by CTM/UserUnit before clipping"),Fact(false,"Original sample grid mapped by CTM/UserUnit before clipping","image-placement-unresolved")];
  static readonly PdfCoverage[] ClipFacts=[Fact(true,"Original clip constraints; no effective image intersection"),Fact(false,"Original clip constraints; no effective image intersection","image-clip-unresolved")];
+ internal static PdfCoverage ImageMetadata(bool complete)=>MetadataFacts[complete?0:1];
+ internal static PdfCoverage ImagePlacement(bool complete)=>PlacementFacts[complete?0:1];
+ internal static PdfCoverage ImageClips(bool complete)=>ClipFacts[complete?0:1];
  public sealed class Collector
  {
   private readonly PdfImageQuery _query;long _count;private readonly List<PdfImageInstance>_rows=[];
@@ -50,7 +53,7 @@ public static class PdfImageQueries
    var unexpected=analysis.Issues.Select(i=>i.Code).Distinct(StringComparer.Ordinal).Except(covered,StringComparer.Ordinal).ToArray();
    // A "backend-read" or "source-changed" code makes enumeration Unsafe. Any other code outside
    // the covered list makes it Partial, and no such code makes it Verified.
-   PdfCoverage enumeration=new(unexpected.Any(c=>c is "backend-read" or "source-changed")?PdfCoverageState.Unsafe:unexpected.Length==0?PdfCoverageState.Verified:PdfCoverageState.Partial,
+   PdfCoverage enumeration=new(unexpected.Any(c=>c is "backend-read" or "source-changed")?PdfCoverageState.Failed:unexpected.Length==0?PdfCoverageState.Verified:PdfCoverageState.Partial,
     "Image XObject Do and inline BI in page content and invoked Forms only",Array.AsReadOnly(unexpected));
    // The metadata, placement and clip facts can be Verified only when enumeration is Verified.
    PdfQueryCoordinates coordinates=new(analysis.UserUnit,analysis.Rotation);bool scanned=enumeration.State==PdfCoverageState.Verified;

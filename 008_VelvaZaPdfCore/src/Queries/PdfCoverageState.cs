@@ -8,5 +8,6 @@ public enum PdfCoverageState
     Verified,
     Partial,
     NotChecked,
-    Unavailable
+    Unavailable,
+    Failed
 }

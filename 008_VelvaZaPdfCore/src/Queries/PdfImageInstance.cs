@@ -1,4 +1,3 @@
-using VelvaZa.PdfCore.Structure;
 
 namespace VelvaZa.PdfCore.Queries;
 
@@ -8,7 +7,7 @@ namespace VelvaZa.PdfCore.Queries;
 public sealed record PdfImageInstance(
     int ImageIndex,
     SourceBinding Source,
-    PdfObjectId ImageObject,
+    PdfObjectId? ImageObject,
     string ResourceName,
     int? PixelWidth,
     int? PixelHeight,

@@ -1,4 +1,3 @@
-using VelvaZa.PdfCore.Structure;
 
 namespace VelvaZa.PdfCore.Queries;
 

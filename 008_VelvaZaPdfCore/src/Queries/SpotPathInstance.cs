@@ -1,5 +1,4 @@
 using VelvaZa.PdfCore.Editing;
-using VelvaZa.PdfCore.Models;
 
 namespace VelvaZa.PdfCore.Queries;
 

@@ -17,7 +17,7 @@ public static class SpotPathQueries
     }
 
     private static PdfCoverage Fact(bool partial, string scope, string reason) =>
-        new(partial ? PdfCoverageState.Incomplete : PdfCoverageState.VerifiedComplete, scope, partial ? ReadOnly(new[] { reason }) : Array.Empty<string>());
+        new(partial ? PdfCoverageState.Partial : PdfCoverageState.Verified, scope, partial ? ReadOnly(new[] { reason }) : Array.Empty<string>());
     private static PdfCoverage Unchecked(string scope, string reason) => new(PdfCoverageState.NotChecked, scope, ReadOnly(new[] { reason }));
     private static PdfPaint? Copy(PdfPaint? paint) => paint is null ? null : paint with { Components = ReadOnly(paint.Components), SpotNames = ReadOnly(paint.SpotNames) };
     internal static SourceBinding Freeze(SourceBinding source) => source with { Invocations = ReadOnly(source.Invocations) };
@@ -97,7 +97,7 @@ public static class SpotPathQueries
             var incomplete = active.Except(inheritance, StringComparer.Ordinal).ToArray();
             // backend-read or source-changed outranks Incomplete and reports Failed.
             var path = new PdfCoverage(incomplete.Any(c => c is "backend-read" or "source-changed") ? PdfCoverageState.Failed
-                    : incomplete.Length == 0 ? PdfCoverageState.VerifiedComplete : PdfCoverageState.Incomplete,
+                    : incomplete.Length == 0 ? PdfCoverageState.Verified : PdfCoverageState.Partial,
                 "Painting operations in page content and invoked Forms only; excludes text, images, shadings and annotations", ReadOnly(incomplete));
             // Any incomplete path discovery also marks paint and clip coverage incomplete.
             var paint = Fact(_unknown || _nameLimit || active.Any(c => c is "color-space" or "color-operands" or "default-color-space") || incomplete.Length > 0, "Raw Separation/DeviceN names and operand components, in this query scope", "native-or-path-discovery-incomplete");

@@ -73,6 +73,8 @@ internal static class DieCutQpdfLibrary
         {
             yield return Path.Combine(baseDir, "engines", "qpdf", "libqpdf.so.30");
             yield return "libqpdf.so.30";
+            // Debian 12's qpdf 11 runtime, found without the -dev symlink.
+            yield return "libqpdf.so.29";
             yield return "libqpdf.so";
         }
     }

@@ -433,7 +433,7 @@ internal sealed class QpdfDoc : IDisposable
                 throw new DieCutPdfException("Content stream filter could not be decoded; raw bytes must not be interpreted as operators");
             return data;
         }
-        finally { if (buf != IntPtr.Zero) Q.qpdf_oh_free_buffer(ref buf); }
+        finally { if (buf != IntPtr.Zero) Q.FreeBuffer(ref buf); }
     }
 
     internal bool HasPendingWarnings => Q.qpdf_more_warnings(Handle) != 0;
@@ -468,7 +468,7 @@ internal sealed class QpdfDoc : IDisposable
             if (len > UIntPtr.Zero) Marshal.Copy(buf, data, 0, data.Length);
             return data;
         }
-        finally { if (buf != IntPtr.Zero) Q.qpdf_oh_free_buffer(ref buf); }
+        finally { if (buf != IntPtr.Zero) Q.FreeBuffer(ref buf); }
     }
 
     /// <summary>Attribute inherited through page tree (MediaBox, CropBox, Rotate), cycle-safe.</summary>

@@ -287,6 +287,15 @@ internal static class QpdfNative
     [DllImport(Lib)]
     internal static extern void qpdf_oh_free_buffer(ref nint bufp);
 
+    // qpdf 11 has no qpdf_oh_free_buffer: its header says those buffers are malloc'ed and freed by the caller.
+    static bool _noFreeBuffer;
+    internal static unsafe void FreeBuffer(ref nint bufp)
+    {
+        if (!_noFreeBuffer)
+            try { qpdf_oh_free_buffer(ref bufp); return; } catch (EntryPointNotFoundException) { _noFreeBuffer = true; }
+        NativeMemory.Free((void*)bufp); bufp = 0;
+    }
+
     [DllImport(Lib)]
     internal static extern void qpdf_oh_replace_stream_data(nint qpdf, uint oh, byte[] buf, nuint len,
         uint filter, uint decodeParms);

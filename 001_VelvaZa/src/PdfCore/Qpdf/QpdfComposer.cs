@@ -51,7 +51,7 @@ private bool _importMutationStarted;
 
     internal void EnsureBuilding() { ObjectDisposedException.ThrowIf(_disposed, this); if (_sealed) throw new InvalidOperationException("Composition already sealed"); }
     public PdfFormReference ImportPage(string inputPath, int pageIndex, string? expectedSha256 = null, CancellationToken ct = default, IProgress<PdfCompositionProgress>? progress = null)
-        => ImportPage(inputPath, pageIndex, PdfPageImportMode.Crop, expectedSha256, ct, progress);
+        => ImportPage(inputPath, pageIndex, PdfPageImportMode.NormalizedCrop, expectedSha256, ct, progress);
     /// <summary>Import a page with an explicit crop or media geometry basis.</summary>
     public PdfFormReference ImportPage(string inputPath, int pageIndex, PdfPageImportMode mode,
         string? expectedSha256 = null, CancellationToken ct = default, IProgress<PdfCompositionProgress>? progress = null)
@@ -69,13 +69,13 @@ private PdfFormReference ImportPageCore(string inputPath, int pageIndex, string?
         CancellationToken ct, IProgress<PdfCompositionProgress>? progress, PdfPageImportMode mode)
     {
         EnsureBuilding(); ct.ThrowIfCancellationRequested();
-        progress?.Report(new(PdfCompositionStage.ValidatingInputs));
+        progress?.Report(new(PdfCompositionStage.Importing));
         inputPath = Path.GetFullPath(inputPath);
         if (!_sources.TryGetValue(inputPath, out var document))
         {
             // The cap counts distinct opened sources. It is checked before opening.
             if (_sources.Count >= 64) throw new InvalidDataException("Open source budget exceeded (64)");
-            document = QpdfVectorDocument.Open(inputPath, ct, new SourceProgress(progress, PdfCompositionStage.Analyzing), trustedLocalFile: true);
+            document = QpdfVectorDocument.Open(inputPath, ct, new SourceProgress(progress, PdfCompositionStage.Fingerprinting));
             _sources.Add(inputPath, document);
         }
         // The hash is checked before the cache lookup, so a pinned revision is enforced even for
@@ -86,12 +86,12 @@ private PdfFormReference ImportPageCore(string inputPath, int pageIndex, string?
         if (_imports.TryGetValue((inputPath, pageIndex, mode), out var cached)) return cached;
         if (_forms.Count >= 10000) throw new InvalidDataException("Imported Form budget exceeded (10000)");
         var facts = document.QueryPageFacts(pageIndex, cancellationToken: ct);
-        var boxes = mode == PdfPageImportMode.Crop ? facts.CropCoordinates : facts.MediaCoordinates;
+        var boxes = mode == PdfPageImportMode.NormalizedCrop ? facts.CropCoordinates : facts.MediaCoordinates;
         if (!facts.IsComplete || boxes is null) throw new InvalidDataException("Import requires complete page geometry and an unrepaired source");
         var r = boxes.Origin;
         // MediaIgnoringCrop places the page untransformed. Other modes flip y about the box
         // height: with height 792, y becomes 792 − y.
-        var matrix = mode == PdfPageImportMode.MediaIgnoringCrop
+        var matrix = mode == PdfPageImportMode.RawMedia
             ? (PdfMatrix?)null
             : boxes.DefaultToDisplayPt.Then(new(1, 0, 0, -1, 0, boxes.HeightPt));
         var native = document.NativeDocument;
@@ -178,7 +178,7 @@ private PdfFormReference ImportPageCore(string inputPath, int pageIndex, string?
         MinimumVersion = Version.Parse(targetVersion) > Version.Parse(_minimumVersion) ? targetVersion : _minimumVersion;
         // MediaIgnoringCrop sizes the form from the origin rectangle. Other modes use the chosen
         // box's width and height.
-        var reference = new PdfFormReference(_id, _forms.Count, mode == PdfPageImportMode.MediaIgnoringCrop ? r.Width : boxes.WidthPt, mode == PdfPageImportMode.MediaIgnoringCrop ? r.Height : boxes.HeightPt, document.DocumentSha256, pageIndex)
+        var reference = new PdfFormReference(_id, _forms.Count, mode == PdfPageImportMode.RawMedia ? r.Width : boxes.WidthPt, mode == PdfPageImportMode.RawMedia ? r.Height : boxes.HeightPt, document.DocumentSha256, pageIndex)
         { Mode = mode, SourceBoundingBox = r, SourceUserUnit = facts.UserUnit.EffectiveValue.Value,
           SourceRotation = facts.Rotation.DeclaredValue ?? 0 };
         var record = new PdfCompositionImport(document.DocumentSha256, pageIndex, facts.PageObject, r, matrix ?? PdfMatrix.Identity, prepared.ProgramSha256, prepared.EncodedContentPreserved, warnings.AsReadOnly(), unpreserved.AsReadOnly())
@@ -236,11 +236,11 @@ private PdfFormReference ImportPageCore(string inputPath, int pageIndex, string?
         }
         _destination.CheckNewStreamBudget(_limits.MaximumRawResourceStreamBytes); _destination.ReleaseObjectHandles();
         if (_destination.TakeWarnings().Count != 0) throw new InvalidDataException("Backend warnings before composition write");
-        progress?.Report(new(PdfCompositionStage.Writing, PercentComplete: 0));
+        progress?.Report(new(PdfCompositionStage.Writing, WritePercent: 0));
         _destination.WriteComposition(tmp, _minimumVersion,
-            p => progress?.Report(new(PdfCompositionStage.Writing, PercentComplete: p)), ct, _adobeExtensionLevel);
+            p => progress?.Report(new(PdfCompositionStage.Writing, WritePercent: p)), ct, _adobeExtensionLevel);
         if (_destination.TakeWarnings().Count != 0) throw new InvalidDataException("Backend warnings while writing composition");
-        progress?.Report(new(PdfCompositionStage.Reopening));
+        progress?.Report(new(PdfCompositionStage.CheckingOutput));
         using (var reopened = QpdfDoc.Open(tmp, false))
         {
             if (_extensionKeys is not null)
@@ -295,12 +295,12 @@ private PdfFormReference ImportPageCore(string inputPath, int pageIndex, string?
             if (reopened.TakeWarnings().Count != 0) throw new InvalidDataException("Backend warnings checking output");
         }
         // The fingerprint is taken from the verified temporary file before it is published.
-        string fp = output.Fingerprint(ct, (done, total) => progress?.Report(new(PdfCompositionStage.Reopening, BytesDone: done, TotalBytes: total)));
+        string fp = output.Fingerprint(ct, (done, total) => progress?.Report(new(PdfCompositionStage.CheckingOutput, BytesDone: done, TotalBytes: total)));
         ct.ThrowIfCancellationRequested();
-        progress?.Report(new(PdfCompositionStage.PreflightRevisionCheck));
+        progress?.Report(new(PdfCompositionStage.CheckingSources));
         // Sources are re-verified after writing, so an input changed during composition stops the
         // publish.
-        foreach (var source in _sources.Values) if (!source.VerifySource(ct, new SourceProgress(progress, PdfCompositionStage.PreflightRevisionCheck))) throw new PdfRevisionChangedException();
+        foreach (var source in _sources.Values) if (!source.VerifySource(ct, new SourceProgress(progress, PdfCompositionStage.CheckingSources))) throw new PdfRevisionChangedException();
         ct.ThrowIfCancellationRequested();
         // Nothing is published until every check has passed. An earlier throw leaves the output
         // unpublished when it is disposed.

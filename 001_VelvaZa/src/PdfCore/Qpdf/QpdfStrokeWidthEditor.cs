@@ -43,7 +43,7 @@ public static class QpdfStrokeWidthEditor
 				Reject("encrypted-input", "This edit does not yet support encrypted documents");
 			if (document.Get(document.Root, "/AcroForm") != 0 || document.Get(document.Root, "/Perms") != 0)
 				Reject("interactive-input", "This first edit does not support AcroForm/signature permissions");
-			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.WriteOperators,
+			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.ValidatingEdit,
 				edit.Target.PageIndex, source.PageCount, 0, null, null, 0, 0, 0, null));
 			// AnalyzePage disposes its lexical lease after each page, but the
 			// open QpdfVectorDocument may still own walk handles. The rewriter
@@ -60,7 +60,7 @@ public static class QpdfStrokeWidthEditor
 			for (int p = 0; p < source.PageCount; p++)
 			{
 				ct.ThrowIfCancellationRequested();
-				progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.WriteOperators,
+				progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.ValidatingEdit,
 					p, source.PageCount, p, null, null, 0, 0, 0, null));
 				var baseline = Baseline(source, p, edit, ct);
 				before[p] = baseline.Hash;
@@ -69,15 +69,15 @@ public static class QpdfStrokeWidthEditor
 				if (p == edit.Target.PageIndex) targetOriginal = baseline.Index;
 			}
 			if (targetOriginal < 0) Reject("target-missing", "No unique painted path matches the complete source binding");
-			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.WriteResources,
+			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.Applying,
 				edit.Target.PageIndex, source.PageCount, 0, null, null, 0, 0, 0, null));
 
 			new Rewriter(document, edit, ct).Apply();
 			document.ReleaseObjectHandles();
-			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.Write,
+			progress?.Report(new PdfAnalysisProgress(PdfAnalysisStage.Writing,
 				null, source.PageCount, 0, null, null, 0, 0, 0, 0));
 			document.WritePreserving(temporary, progress: p => progress?.Report(new PdfAnalysisProgress(
-				PdfAnalysisStage.Write, null, source.PageCount, 0, null, null, 0, 0, 0, p)),
+				PdfAnalysisStage.Writing, null, source.PageCount, 0, null, null, 0, 0, 0, p)),
 				ct: ct);
 			// Any writer warning rejects the edit; the finally block then discards the temporary
 			// file.
@@ -216,7 +216,7 @@ public static class QpdfStrokeWidthEditor
 		{
 			ct.ThrowIfCancellationRequested();
 			if (!document.IsStream(stream)) Reject("source-mismatch", "Expected a content stream");
-			var data = document.StreamData(stream, filtered: true, maximumBytes: MaximumDecodedContainerBytes);
+			var data = document.StreamData(stream, requireDecoded: true, maxBytes: MaximumDecodedContainerBytes);
 			// The extra byte per part matches the newline separator FindOperator adds between
 			// parts, so the budget counts the joined size.
 			_decoded += data.Length + 1;
@@ -325,7 +325,7 @@ public static class QpdfStrokeWidthEditor
 			if (document.Get(oldDict, "/F") != 0) Reject("external-stream", "External content streams are outside this edit scope");
 			uint clone = document.NewStream(data);
 			uint dict = document.StreamDict(clone);
-			// Data comes from StreamData with filtered: true and is stored unfiltered, so the old
+			// Data comes from StreamData with requireDecoded: true and is stored unfiltered, so the old
 			// length and filter keys must not be copied.
 			foreach (var key in document.Keys(oldDict))
 				if (key is not ("/Length" or "/Filter" or "/DecodeParms"))

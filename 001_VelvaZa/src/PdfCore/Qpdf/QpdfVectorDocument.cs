@@ -30,14 +30,14 @@ public sealed class QpdfVectorDocument : IDisposable
         PdfImageQuery? query = null, CancellationToken ct = default,
         IProgress<PdfAnalysisProgress>? progress = null)
         => WalkImages(pageIndex, query ??
-            new PdfImageQuery(maxOperators: 1_000_000), null, ct, progress);
+            new PdfImageQuery(MaxOperators: 1_000_000), null, ct, progress);
 
     public PdfImageQueryResult VisitImages(int pageIndex,
         Action<PdfImageInstance> visitor, CancellationToken ct = default,
         IProgress<PdfAnalysisProgress>? progress = null, int maxOperators = 1_000_000)
     {
         ArgumentNullException.ThrowIfNull(visitor);
-        return WalkImages(pageIndex, new(maxGroups: 1, maxOperators: maxOperators),
+        return WalkImages(pageIndex, new(Limit: 1, MaxOperators: maxOperators),
             visitor, ct, progress);
     }
 
@@ -214,18 +214,18 @@ public sealed class QpdfVectorDocument : IDisposable
         }
     }
     public PdfPageFacts QueryPageFacts(int pageIndex,
-        PdfPageFactsQuery? query = null, CancellationToken ct = default)
+        PdfPageFactsQuery? query = null, CancellationToken cancellationToken = default)
     {
         (query ?? new()).Validate();
         EnsureRevision();
-        ct.ThrowIfCancellationRequested();
+        cancellationToken.ThrowIfCancellationRequested();
         if (pageIndex < 0 || pageIndex >= PageCount)
             throw new ArgumentOutOfRangeException(nameof(pageIndex));
         try
         {
             PdfPageFacts facts = PdfPageFactsReader.Read(
                 _reader, _doc.Page(pageIndex),
-                pageIndex, DocumentSha256, ct);
+                pageIndex, DocumentSha256, cancellationToken);
             // Drains pending warnings so they are not appended to the next ReadPage result. The
             // facts instead get every distinct warning this document has recorded on any page, up
             // to 64 plus one truncation marker.
@@ -289,7 +289,7 @@ public sealed class QpdfVectorDocument : IDisposable
         {
             var sha = Fingerprint(lease,
                 PdfAnalysisStage.Fingerprinting, ct, progress);
-            progress?.Report(new(PdfAnalysisStage.OpeningBackend));
+            progress?.Report(new(PdfAnalysisStage.Opening));
             ct.ThrowIfCancellationRequested();
             doc = QpdfDoc.Open(path, !strict);
             return new(path, lease, sha, doc);
@@ -342,7 +342,7 @@ public sealed class QpdfVectorDocument : IDisposable
         _reader.BeforeDecode = () =>
         {
             ct.ThrowIfCancellationRequested();
-            progress?.Report(new(PdfAnalysisStage.DecodingContent, pageIndex, PageCount));
+            progress?.Report(new(PdfAnalysisStage.Decoding, pageIndex, PageCount));
         };
         VectorAnalysis result;
         try
@@ -424,7 +424,7 @@ public sealed class QpdfVectorDocument : IDisposable
         using IncrementalHash hash = IncrementalHash.CreateHash(HashAlgorithmName.SHA256);
         var swatch = System.Diagnostics.Stopwatch.StartNew();
         long done = 0, length = input.Length;
-        progress?.Report(new(stage, BytesProcessed: 0, BytesTotal: length));
+        progress?.Report(new(stage, BytesDone: 0, TotalBytes: length));
         try
         {
             while (true)
@@ -436,12 +436,12 @@ public sealed class QpdfVectorDocument : IDisposable
                 // reports.
                 if (swatch.ElapsedMilliseconds >= 100)
                 {
-                    progress?.Report(new(stage, BytesProcessed: done,
-                        BytesTotal: length));
+                    progress?.Report(new(stage, BytesDone: done,
+                        TotalBytes: length));
                     swatch.Restart();
                 }
             }
-            progress?.Report(new(stage, BytesProcessed: done, BytesTotal: length));
+            progress?.Report(new(stage, BytesDone: done, TotalBytes: length));
             return Convert.ToHexString(hash.GetHashAndReset());
         }
         finally { System.Buffers.ArrayPool<byte>.Shared.Return(buffer); }
