@@ -19,6 +19,18 @@ public readonly record struct PdfMatrix(double A, double B, double C, double D, 
     public PdfPoint Apply(PdfPoint point) => new(A * point.X + C * point.Y + E, B * point.X + D * point.Y + F);
 }
 
+/// <summary>An axis-aligned box; empty when it has no positive width and height.</summary>
+public sealed record PdfBounds(double X0, double Y0, double X1, double Y1)
+{
+    public bool IsEmpty => !(X1 > X0 && Y1 > Y0);
+}
+
+/// <summary>One finding about page content that a backend reports beside its query result.</summary>
+public sealed record PdfContentDiagnostic(string Code, string Detail);
+
+/// <summary>How completely a page tree was enumerated and structurally checked.</summary>
+public sealed record PdfPageTreeCoverage(Queries.PdfCoverage Enumeration, Queries.PdfCoverage Structure);
+
 /// <summary>An indirect object's number and generation.</summary>
 public sealed record PdfObjectId(int Number, int Generation);
 

@@ -103,7 +103,7 @@ public sealed partial class VectorAnalyzer{
    // The image index is sequential per session, starting at 0. A non-finite matrix is reported as
    // null.
    _observeImage?.Invoke(new(_images++,at,image,name,width,height,bits,mask,space,explicitMask,softMask,interpolate,geometry?st.Matrix:null,sampling,st.Clips.Count,
-    VelvaZa.PdfCore.Queries.PdfImageQueries.ImageMetadata(metadata),VelvaZa.PdfCore.Queries.PdfImageQueries.ImagePlacement(scale),VelvaZa.PdfCore.Queries.PdfImageQueries.ImageClips(st.ClipComplete),inline));
+    VelvaZa.PdfCore.Queries.PdfImageQueries.ImageMetadata(metadata),VelvaZa.PdfCore.Queries.PdfImageQueries.ImagePlacement(scale),VelvaZa.PdfCore.Queries.PdfImageQueries.ImageClips(st.ClipComplete),inline){FillAlpha=st.FillAlpha});
   }
   int? ImageComponents(uint resources,string name,int depth=0){
    // Caps alias chains so that a cyclic /ColorSpace alias terminates.

@@ -36,8 +36,8 @@ public sealed class BoxesAnalysisResult : AnalysisResult
     /// </summary>
     public bool PageTreeComplete =>
         PageTree is { } p
-        && p.Enumeration.State == PdfCoverageState.Complete
-        && p.Structure.State == PdfCoverageState.Complete;
+        && p.Enumeration.State == PdfCoverageState.Verified
+        && p.Structure.State == PdfCoverageState.Verified;
 
     /// <summary>
     /// True when the document has pages, its page tree is complete, every page's

@@ -1,6 +1,6 @@
 using System;
 using VelvaZa.Core.Model;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 using VelvaZa.PdfCore;
 
 namespace VelvaZa.Core.Analysis;

@@ -23,7 +23,7 @@ public static class DenseImageWalk
     public static bool NeedsRetry(PdfImageQueryResult f) =>
         !f.QueryComplete
         && f.Issues.Any(i => i.Code == "operator-limit")
-        && f.Coverage.Enumeration.State != PdfCoverageState.None;
+        && f.Coverage.Enumeration.State != PdfCoverageState.Failed;
 
     /// <summary>Runs one walk over a caller-scheduled collector factory.
     /// <paramref name="create"/> builds a <b>fresh</b> collector for a given
@@ -54,7 +54,7 @@ public static class DenseImageWalk
             attempts++;
             // A refused retry is discarded, but it still counts in attempts. The previous facts,
             // collector and budget are kept.
-            if (retried.Coverage.Enumeration.State == PdfCoverageState.None)
+            if (retried.Coverage.Enumeration.State == PdfCoverageState.Failed)
                 break; // refused, not bounded: a larger budget changes nothing
             // These three are updated together, so Outcome always pairs facts with the collector
             // and budget that produced them.

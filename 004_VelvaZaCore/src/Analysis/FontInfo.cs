@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Analysis;
 

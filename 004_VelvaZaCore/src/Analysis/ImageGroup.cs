@@ -37,7 +37,7 @@ public sealed class ImageGroup
     /// <summary>
     /// Only Main is counted, and the default orientation is left out.
     /// </summary>
-    public List<(ImageOrientation, int)> Orientations =>
+    public List<(ImageOrientation Orientation, int Count)> Orientations =>
         Main.GroupBy(i => i.Orientation)
             .Where(g => g.Key != default(ImageOrientation))
             .OrderBy(g => g.Key)

@@ -31,7 +31,7 @@ public static class MaskCarrier
         if (state is null) { return new(State.None, ppiX, ppiY, null, null, null); }
         // Mask present but size not known: resolution is withheld rather than taken from the
         // carrier.
-        if (state is not PdfCoverageState.Known || maskWidth is not > 0 || maskHeight is not > 0) { return new(State.MaskSizeUnknown, null, null, maskWidth, maskHeight, "mask-size-unknown" + (reasons.Count > 0 ? "(" + string.Join(",", reasons) + ")" : "")); }
+        if (state is not PdfCoverageState.Verified || maskWidth is not > 0 || maskHeight is not > 0) { return new(State.MaskSizeUnknown, null, null, maskWidth, maskHeight, "mask-size-unknown" + (reasons.Count > 0 ? "(" + string.Join(",", reasons) + ")" : "")); }
         int mw = maskWidth!.Value, mh = maskHeight!.Value;
         // A mask no larger than the carrier keeps the given resolution.
         if ((long)mw * mh <= (long)w * h) { return new(State.None, ppiX, ppiY, mw, mh, null); }

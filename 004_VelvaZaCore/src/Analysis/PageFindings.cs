@@ -1,11 +1,13 @@
 using System.Text.RegularExpressions;
 using VelvaZa.Core.Model;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Analysis;
 
 public enum FindingTone { Ok, Info, Warn, Error }
 
+// PageFinding stands twice; the copy in PageFinding.cs is built (see README).
+#if PAGE_FINDING_TITLE_COPY
 public record PageFinding(
     FindingTone Tone,
     string Code,
@@ -14,6 +16,7 @@ public record PageFinding(
 {
     public string? Detail { get; init; }
 }
+#endif
 
 public static class PageFindings
 {

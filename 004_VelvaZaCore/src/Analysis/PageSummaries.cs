@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Text;
 using System.Text.Json.Serialization;
 using VelvaZa.Core.Model;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Analysis;
 
@@ -89,6 +89,13 @@ public enum PageDeviationKind
     FormatOutlier,
     /// <summary>Page rotation differs across the document.</summary>
     Rotation,
+    Size,
+    Boxes,
+    Rgb,
+    Spots,
+    Transparency,
+    Overprint,
+    AnalysisError,
 }
 
 /// <summary>

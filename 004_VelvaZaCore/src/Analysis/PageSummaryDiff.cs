@@ -72,7 +72,7 @@ public static class PageSummaryDiff
     /// а также сведения о цвете страниц.
     /// </summary>
     public static List<PageDeviation> Compute(IReadOnlyList<PageSummary> pages)
-        => ComputeCore(pages).deviations;
+        => ComputeCore(pages).Deviations;
 
     private static (List<PageDeviation> Deviations, string? SizeMajority, string? BoxesMajority, int RotationMajority) ComputeCore(
         IReadOnlyList<PageSummary> pages)

@@ -71,8 +71,8 @@ public sealed class SourceBoundResolutionCheck
         if (_document != image.Source.DocumentSha256 || _page != image.Source.PageIndex)
             throw new System.ArgumentException("A resolution consumer belongs to one page of one immutable revision");
         _images++;
-        bool placement = image.PixelMetadata.State == PdfCoverageState.Exact &&
-            image.Placement.State == PdfCoverageState.Exact;
+        bool placement = image.PixelMetadata.State == PdfCoverageState.Verified &&
+            image.Placement.State == PdfCoverageState.Verified;
         // Axis PPI reaches the mask step only when both pixel metadata and placement are exact.
         // Otherwise it receives nulls.
         var maskOutcome = MaskCarrier.Apply(image, placement ? image.Sampling?.AxisPpiX : null,

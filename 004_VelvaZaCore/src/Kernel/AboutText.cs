@@ -1,5 +1,5 @@
 using System.Reflection;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Kernel;
 

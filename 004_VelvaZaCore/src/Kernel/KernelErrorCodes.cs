@@ -1,4 +1,4 @@
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Kernel;
 

@@ -254,7 +254,7 @@ public sealed partial class KernelWorkerClient : IAsyncDisposable
         // Protocol is fixed at 2 because the checks above allow no other value. A missing
         // resultContractVersions array means only result 1.
         KernelHello hello = new(
-            Protocol: 2,
+            ProtocolVersion: 2,
             BuildFingerprint: identity.GetProperty("buildFingerprint").GetString() ?? "",
             GitRevision: identity.GetProperty("gitRevision").GetString() ?? "",
             EngineVersion: identity.GetProperty("engineVersion").GetString() ?? "",
@@ -518,7 +518,7 @@ public sealed partial class KernelWorkerClient : IAsyncDisposable
             Operation: binding.GetProperty("operation").GetString() ?? "",
             ResultContractVersion: binding.GetProperty("resultContractVersion").GetInt32(),
             SourceMode: binding.GetProperty("sourceMode").GetString() ?? "",
-            NormalizedOptions: KernelCanonicalJson.Canonical(binding.GetProperty("effectiveOptions")),
+            EffectiveOptionsCanonical: KernelCanonicalJson.Canonical(binding.GetProperty("effectiveOptions")),
             Pages: binding.GetProperty("pages").EnumerateArray().Select(p => p.GetInt32()).ToArray())
         {
             // A missing options contract counts as 1. The summary counts as complete unless
@@ -678,7 +678,7 @@ public sealed partial class KernelWorkerClient : IAsyncDisposable
         }
         // Licence codes become the licence exception. Unknown codes collapse to host-job-failed
         // but keep the original code in the message.
-        return LicenseDeniedException.FromWorkerCode(code)
+        return (Exception?)LicenseDeniedException.FromWorkerCode(code)
                ?? new KernelWorkerException(KernelErrorCodes.All.Contains(code) ? code : "host-job-failed", code + ": " + message, jobId);
     }
 

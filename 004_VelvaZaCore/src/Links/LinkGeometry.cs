@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using VelvaZa.Core.Model;
 using VelvaZa.PdfCore;
-using VelvaZa.PdfCore.Content;
 using VelvaZa.PdfCore.Pages;
-using VelvaZa.PdfCore.Security;
 
 namespace VelvaZa.Core.Links;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using VelvaZa.Core.Model;
 using VelvaZa.PdfCore;
-using VelvaZa.PdfCore.Content;
 using VelvaZa.PdfCore.Pages;
-using VelvaZa.PdfCore.Security;
 
 namespace VelvaZa.Core.Links;
 

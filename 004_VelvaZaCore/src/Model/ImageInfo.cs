@@ -117,7 +117,7 @@ public sealed class ImageInfo
     /// Returns a copy of this image with the geometry fields set.
     /// </summary>
     public ImageInfo WithGeometry(PlacementBox? raw, PlacementBox? visible, bool clipResolved,
-        double? pageW, double? pageH, double? alpha, string? sourceKey, string? layoutKey, ImageOrientation orientation)
+        double? pageW, double? pageH, double? alpha, string? SourceKey, string? LayoutKey, ImageOrientation Orientation)
     {
         // MemberwiseClone makes a shallow copy, so reference members such as ColorSpace are shared
         // with the original. The original instance is never modified.
@@ -126,9 +126,9 @@ public sealed class ImageInfo
         // source instance never carry over.
         copy._raw = raw; copy._visible = visible; copy._clipResolved = clipResolved;
         copy._pageW = pageW; copy._pageH = pageH; copy._alpha = alpha;
-        copy._sourceKey = sourceKey;
-        copy._layoutKey = layoutKey;
-        copy._orientation = orientation;
+        copy._sourceKey = SourceKey;
+        copy._layoutKey = LayoutKey;
+        copy._orientation = Orientation;
         return copy;
     }
 

@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using VelvaZa.PdfCore.Document;
-using VelvaZa.PdfCore.Pdf.Objects;
 
 namespace VelvaZa.Core.Model;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Model;
 
@@ -53,7 +53,7 @@ public sealed record ResolutionPolicy(
     /// уровень Ignored.
     /// </summary>
     public static bool IsNegligible(ImageInfo img)
-        => img.MaskCarrier == MaskCarrierRole.None && Math.Min(img.PixelWidth, img.PixelHeight) <= 2;
+        => img.MaskCarrier == VelvaZa.Core.Analysis.MaskCarrier.State.None && Math.Min(img.PixelWidth, img.PixelHeight) <= 2;
 
     /// <summary>
     /// Классификация по эффективному ppi: достижение цели — с допуском

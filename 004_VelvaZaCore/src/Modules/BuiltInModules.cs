@@ -1,6 +1,6 @@
 namespace VelvaZa.Core.Modules;
 
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 /// <summary>
 /// The eleven built-in modules of the 5.1.0 line, declared by the SAME type

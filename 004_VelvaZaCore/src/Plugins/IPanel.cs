@@ -2,6 +2,12 @@ namespace VelvaZa.Core.Plugins;
 
 using VelvaZa.Core.Analysis;
 
+/// <summary>The UI half of an analyzer: shows one analysis result.</summary>
+public interface IPanel
+{
+    void SetResult(AnalysisResult result);
+}
+
 /// <summary>
 /// <see cref="IPanel"/> with a typed result: the UI half of an analyzer’s result.
 /// A result of another type arrives as <c>null</c>.

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using VelvaZa.PdfCore.Content;
 
 namespace VelvaZa.Core.Printing;
 

@@ -1,6 +1,6 @@
 using System.Collections.Concurrent;
 using VelvaZa.Localization;
-using VelvaZa.Localization.Texts;
+using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Color.Objects;
 

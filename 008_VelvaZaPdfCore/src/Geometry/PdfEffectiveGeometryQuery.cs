@@ -22,12 +22,10 @@ public sealed record PdfEffectiveGeometryQuery(
 
 public sealed record PdfAreaRing(IReadOnlyList<PdfPoint> Points, bool IsHole);
 
-public sealed record PdfAreaBounds(double X0, double Y0, double X1, double Y1);
-
 public sealed record PdfPaintArea(
     bool Requested,
     bool PaintEnabled,
     PdfCoverage Coverage,
     IReadOnlyList<PdfAreaRing> Rings,
     double? AreaMm2,
-    PdfAreaBounds Bounds);
+    PdfBounds Bounds);

@@ -16,6 +16,7 @@ public sealed record PdfImageQueryResult(
  /// <summary>
  /// Clip coverage and AnalysisComplete do not affect this value.
  /// </summary>
+ public IReadOnlyList<PdfContentDiagnostic> ContentDiagnostics{get;init;}=[];
  public bool QueryComplete=>Coverage.Enumeration.State==PdfCoverageState.Verified && Coverage.PixelMetadata.State==PdfCoverageState.Verified && Coverage.Placement.State==PdfCoverageState.Verified;
 }
 public static class PdfImageQueries
