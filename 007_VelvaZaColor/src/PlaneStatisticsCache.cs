@@ -189,7 +189,7 @@ public sealed class PlaneStatisticsCache : IDisposable
 		int channels = moments.Plates.Count;
 		if (channels is < 4 or > 64 || moments.Plates.Any(static p => p is null || string.IsNullOrEmpty(p.Name) || p.Name.Length > 1024) ||
 			 !moments.Plates.Take(4).Select(static p => p.Name).SequenceEqual(SeparationRaster.ProcessNames) ||
-			 moments.Plates.Take(4).Any(static p => p.Kind != PlateKind.Ink) ||
+			 moments.Plates.Take(4).Any(static p => p.Kind != PlateKind.Process) ||
 			 moments.Plates.Skip(4).Any(static p => p.Kind != PlateKind.Spot) ||
 			 moments.Region.X < 0 || moments.Region.Y < 0 || moments.Region.Width < 0 || moments.Region.Height < 0 ||
 			 moments.PixelCount != (long)moments.Region.Width * moments.Region.Height ||
@@ -322,7 +322,7 @@ public sealed class PrintProofSession : IDisposable
 		SeparationRaster raster = await renderer.RenderPrintAsync(source, page, _profiles.Context.WithDpi(dpi), clip, ct)
 			.ConfigureAwait(false);
 		// Rejects the raster if the intended output condition was not applied.
-		if (raster.OutputOrigin != (_embeddedCondition ? OutputProfileOrigin.Embedded : OutputProfileOrigin.Supplied) ||
+		if (raster.OutputOrigin != (_embeddedCondition ? OutputProfileOrigin.OutputIntent : OutputProfileOrigin.User) ||
 			 raster.OutputProfileIcc is not { Length: > 128 })
 			throw new InvalidDataException("The selected print condition was not applied");
 		// checked turns an oversized page into an OverflowException rather than a short buffer.

@@ -22,6 +22,19 @@ public static class PsdReader
 
     /// <summary>The whole PSD in memory — right for thumbnails and tests. For a two-gigabyte delivery
     /// use <see cref="PsdPlateScanner"/>, which reads one plane at a time from disk.</summary>
+    /// <summary>A PSD file, refused before decoding when it is larger than the budget allows.</summary>
+    public static SeparationRaster Read(string path, Native.NativeRasterBudget budget)
+    {
+        budget.Validate();
+        var length = new FileInfo(path).Length;
+        if (length > budget.MaximumEncodedBytes)
+            throw new Native.RasterBudgetExceededException("PSD file exceeds the encoded byte budget");
+        var bytes = File.ReadAllBytes(path);
+        var info = ReadHeader(bytes, out _);
+        budget.Check(info.Width, info.Height, info.Channels);
+        return Read(bytes);
+    }
+
     public static SeparationRaster Read(ReadOnlySpan<byte> b)
     {
         var info = ReadHeader(b, out int o);
@@ -103,7 +116,7 @@ public static class PsdReader
                 plates.Add(new SeparationPlate
                 {
                     Name = name,
-                    Kind = isProcess && info.Mode == ModeCmyk ? PlateKind.Process : PlateKind.SpotChannel,
+                    Kind = isProcess && info.Mode == ModeCmyk ? PlateKind.Process : PlateKind.Spot,
                     Data = d,
                     Equivalent = isProcess ? ProcessEquivalent(name) : SX < info.DisplayColors.Count ? info.DisplayColors[SX] : null,
                 });

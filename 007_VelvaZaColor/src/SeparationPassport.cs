@@ -74,9 +74,9 @@ internal static class SeparationPassport
         // Precedence is output intent, then default CMYK, then OutputKind 1 as Exact, otherwise
         // Selected.
         var origin = response.OutputFromOi ? OutputProfileOrigin.OutputIntent
-            : response.OutputFromDefault ? OutputProfileOrigin.DefaultCmyk
-            : evidence.Settings?.OutputKind == 1 ? OutputProfileOrigin.Exact
-            : OutputProfileOrigin.Selected;
+            : response.OutputFromDefault ? OutputProfileOrigin.Default
+            : evidence.Settings?.OutputKind == 1 ? OutputProfileOrigin.User
+            : OutputProfileOrigin.EngineBuiltin;
         // CacheMatches reads Width, Height, channels (Name, kind) and renderedOutputProfileSha256
         // by these exact names, so renaming them stops cache matches.
         var details = JsonSerializer.SerializeToElement(new

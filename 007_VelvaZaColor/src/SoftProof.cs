@@ -16,9 +16,9 @@ public static class SoftProof
     public static byte[] OutputIcc(SeparationRaster r) =>
         r.OutputProfileIcc is { Length: > 128 } own
             ? own
-            : IccProfileBytes.Read(MutoolLocator.FindDefaultCmykProfile()
+            : IccProfileBytes.Read(MutoolLocator.FindDefaultCmykProfile(MutoolLocator.Find())
                 ?? throw new InvalidOperationException("no output profile in the raster and no built-in CMYK profile file"),
-                33554432).Icc;
+                33554432).Bytes;
 
     public static byte[] Render(SeparationRaster r, byte[] monitorIcc,
         RenderingIntent intent = RenderingIntent.RelativeColorimetric,

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using VelvaZa.Core.IO;
 using VelvaZa.PdfCore.Documents;
 using VelvaZa.PdfCore.Results;
 

@@ -124,6 +124,7 @@ public static unsafe partial class PdfmNative {
     [LibraryImport(Dll), UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })] public static partial int pdfm_page_inks(nint ctx, nint doc, int page, byte* buf, int cap, out int count);
     [LibraryImport(Dll), UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })] public static partial int pdfm_page_size(nint ctx, nint doc, int page, int box, out float width, out float height);
     [LibraryImport(Dll), UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })] public static partial int pdfm_render_separations_mem(nint ctx, nint doc, int page, RenderParams* prm, IRect* clip, nint cookie, RenderInfo* info, out nint planes);
+    [LibraryImport(Dll, StringMarshalling = StringMarshalling.Utf8), UnmanagedCallConv(CallConvs = new[] { typeof(CallConvCdecl) })] public static partial int pdfm_render_separations(nint ctx, nint doc, int page, RenderParams* prm, string outPsd, IRect* clip, nint cookie, RenderInfo* info);
     public static unsafe int RenderSeparations(nint ctx, nint doc, int page, RenderParams prm, string outPsd, IRect? clip, nint cookie, out RenderInfo info) {
         // StructSize is always overwritten here, so callers never need to set it and it always
         // matches this layout.

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using VelvaZa.PdfCore;
-using VelvaZa.PdfCore.Content;
 using VelvaZa.PdfCore.Geometry;
 using VelvaZa.PdfCore.Pages;
 

@@ -1,5 +1,7 @@
 namespace VelvaZa.Color.Objects;
 
+// PaintKind stands twice; the seven-value enum in ColorObjectModels.cs is built (see README).
+#if PAINT_KIND_FIVE_VALUE_COPY
 /// <summary>What exactly is painted.</summary>
 public enum PaintKind
 {
@@ -14,6 +16,7 @@ public enum PaintKind
     /// <summary>Image XObject/inline — a mask-stencil (ImageMask) or with an own color space.</summary>
     Image,
 }
+#endif
 
 /// <summary>A painted region with its color space — the element of the page object list.</summary>
 public sealed class PaintedObject
@@ -103,7 +106,7 @@ public sealed class PaintedObject
     /// <summary>Category for statistics: text, image or vector.</summary>
     public PaintCategory Category => Kind switch
     {
-        PaintKind.Text or PaintKind.TextStroke => PaintCategory.Text,
+        PaintKind.Text or PaintKind.StrokeText => PaintCategory.Text,
         PaintKind.Image => PaintCategory.Image,
         _ => PaintCategory.Vector,
     };

@@ -304,7 +304,7 @@ public static partial class TraceParser
                     var ia = Attrs(line);
                     // The image occupies the unit square mapped by its transform.
                     var iraw = MatrixAttr(ia, "transform").TransformRect(new RectD(0, 0, 1, 1));
-                    Emit(tag == "fill_image" ? PaintKind.FillImage : PaintKind.FillImageMask, ia, iraw);
+                    Emit(tag == "fill_image" ? PaintKind.Image : PaintKind.ImageMask, ia, iraw);
                     return;
                 case "fill_shade":
                     var sa = Attrs(line);
@@ -529,7 +529,7 @@ public static partial class TraceParser
                 DefaultSubstitute = Substitute(box),
                 ImageWidth = (int)Num(a.GetValueOrDefault("width"), 0),
                 ImageHeight = (int)Num(a.GetValueOrDefault("height"), 0),
-                ImageTransform = kind is PaintKind.FillImage or PaintKind.FillImageMask ? MatrixAttr(a, "transform") : default(Matrix2D?),
+                ImageTransform = kind is PaintKind.Image or PaintKind.ImageMask ? MatrixAttr(a, "transform") : default(Matrix2D?),
                 Text = text,
             });
         }

@@ -1,7 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using VelvaZa.Color.Objects;
-using VelvaZa.PdfCore.Content;
 
 namespace VelvaZa.Color.Profiles;
 
