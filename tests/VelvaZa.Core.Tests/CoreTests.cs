@@ -1,0 +1,199 @@
+using VelvaZa.Core.Analysis;
+using VelvaZa.Core.Cache;
+using VelvaZa.Core.Kernel;
+using VelvaZa.Core.Links;
+using VelvaZa.Core.Metadata;
+using VelvaZa.Core.Model;
+using VelvaZa.Core.Modules;
+using VelvaZa.Core.Settings;
+using VelvaZa.Core.Storage;
+using VelvaZa.Core.Ui;
+using VelvaZa.Core.Updates;
+using VelvaZa.PdfCore;
+using VelvaZa.PdfCore.Qpdf;
+using VelvaZa.PdfCore.Tests;
+
+namespace VelvaZa.Core.Tests;
+
+public static class DataFolder
+{
+    public static readonly string Root = Directory.CreateTempSubdirectory("velvaza-core-").FullName;
+
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Use() => Environment.SetEnvironmentVariable(VelvaZaPaths.DataDirectoryVariable, Root);
+}
+
+public sealed class CoreTests : IDisposable
+{
+    readonly string _dir = Directory.CreateTempSubdirectory("velvaza-core-test-").FullName;
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    [Fact]
+    public void DataFoldersFollowTheSetting()
+    {
+        Assert.Equal(Path.GetFullPath(DataFolder.Root), Path.GetFullPath(VelvaZaPaths.DataDirectory));
+        Assert.Equal(Path.Combine(VelvaZaPaths.DataDirectory, "Cache"), VelvaZaPaths.CacheDirectory);
+    }
+
+    [Fact]
+    public void SettingsAndRecentFilesRoundTrip()
+    {
+        var settingsPath = Path.Combine(_dir, "settings.json");
+        var recentsPath = Path.Combine(_dir, "recents.json");
+        var settings = AppSettings.Load(settingsPath, recentsPath);
+        Assert.Equal(AppSettings.Defaults().UpdateCheckMode, settings.UpdateCheckMode);
+        settings.Save(settingsPath);
+        Assert.True(File.Exists(settingsPath));
+        File.WriteAllText(settingsPath, "{ not json");
+        Assert.Equal(AppSettings.Defaults().SchemaVersion, AppSettings.Load(settingsPath, recentsPath).SchemaVersion);
+
+        var recents = new RecentFilesStore(recentsPath, max: 2);
+        recents.Add("/a.pdf"); recents.Add("/b.pdf"); recents.SetPinned("/a.pdf", true); recents.Add("/c.pdf");
+        recents.Save();
+        var loaded = new RecentFilesStore(recentsPath, max: 2).Load();
+        Assert.True(loaded.Contains("/a.pdf") && loaded.IsPinned("/a.pdf"));
+        Assert.True(loaded.Contains("/c.pdf"));
+        Assert.False(loaded.Contains("/b.pdf"));
+    }
+
+    [Fact]
+    public void MemoryAndDiskCachesKeepTheirBudgets()
+    {
+        var evicted = new List<string>();
+        var cache = new MemoryBudgetCache<string, byte[]>(100, b => b.Length, (k, _) => evicted.Add(k));
+        cache.Set("a", new byte[60]); cache.Set("b", new byte[30]);
+        Assert.True(cache.TryGet("a", out _));
+        cache.Set("c", new byte[40]);
+        Assert.Equal(["b"], evicted);
+        Assert.True(cache.SizeBytes <= 100);
+        Assert.False(cache.Set("huge", new byte[500]));
+
+        var root = Path.Combine(_dir, "disk");
+        Directory.CreateDirectory(root);
+        File.WriteAllBytes(Path.Combine(root, "old.bin"), new byte[1000]);
+        File.SetLastWriteTimeUtc(Path.Combine(root, "old.bin"), DateTime.UtcNow.AddDays(-60));
+        File.WriteAllBytes(Path.Combine(root, "new.bin"), new byte[1000]);
+        DiskCacheJanitor.Clean(root, 10_000, TimeSpan.FromDays(30));
+        Assert.False(File.Exists(Path.Combine(root, "old.bin")));
+        Assert.True(File.Exists(Path.Combine(root, "new.bin")));
+        Assert.Equal(1000, DiskCacheJanitor.SizeBytes(root));
+        var fingerprint = ResultCache.ComputeFileHash(Path.Combine(root, "new.bin"));
+        File.SetLastWriteTimeUtc(Path.Combine(root, "new.bin"), DateTime.UtcNow.AddMinutes(-5));
+        Assert.NotEqual(fingerprint, ResultCache.ComputeFileHash(Path.Combine(root, "new.bin")));
+    }
+
+    [Fact]
+    public void ProgressTextsFollowTheKernelStages()
+    {
+        Assert.Equal("Проверка рамок страниц", BoxesCheckText.Stage);
+        Assert.Equal("Чтение дерева страниц…", BoxesCheckText.Describe(new PdfAnalysisProgress(PdfAnalysisStage.Pages, PagesDone: 3)).Detail);
+        Assert.Equal((1d, (double?)1), (BoxesCheckText.Describe(new PdfAnalysisProgress(PdfAnalysisStage.Verify)) is var v ? (v.Value, v.Maximum) : default));
+        Assert.Equal("Стр. 4: геометрия страницы неизвестна", BoxesCheckText.GeometryUnknown(4));
+        Assert.Equal(BoxesCheckText.Describe(null).Detail, BoxesCheckText.Describe(new PdfAnalysisProgress(PdfAnalysisStage.PageTree)).Detail);
+    }
+
+    [Fact]
+    public async Task PageBoxesFromRealPageFacts()
+    {
+        var pdf = TestPdf.TwoPages(Path.Combine(_dir, "art.pdf"));
+        using var document = QpdfVectorDocument.Open(pdf);
+        var first = PageBoxes.FromFacts(document.QueryPageFacts(0));
+        Assert.Equal(BoxProvenance.Inherited, first.MediaProvenance);
+        Assert.Equal(BoxProvenance.Direct, first.CropProvenance);
+        Assert.Equal(200, first.MediaBox.Width);
+        var second = PageBoxes.FromFacts(document.QueryPageFacts(1));
+        Assert.Equal(2, second.UserUnit);
+        Assert.Null(PageBoxes.UnknownGeometryReason(document.QueryPageFacts(1)));
+        Assert.Equal("Визитка европейская", StandardFormats.FindMatch(85, 55)!.NameRu);
+        await Task.CompletedTask;
+    }
+
+    [Fact]
+    public void LinksAndViewerHistory()
+    {
+        var frames = MuPdfLinkJson.Parse("""{"pages":[{"w":200,"h":100,"links":[{"x":10,"y":10,"w":50,"h":20,"k":"goto","page":1,"px":5,"py":6},{"x":0,"y":0,"w":10,"h":10,"k":"uri","u":"https://example.org/a"},{"x":0,"y":0,"w":10,"h":10,"k":"uri","u":"javascript:alert(1)"}]}]}""");
+        var links = Assert.Single(frames).Links;
+        Assert.Equal([PageLinkKind.GoTo, PageLinkKind.Uri, PageLinkKind.Unsupported], links.Select(l => l.Kind));
+        Assert.Equal(1, links[0].Page);
+        Assert.Throws<FormatException>(() => MuPdfLinkJson.Parse("{}"));
+        Assert.True(LinkSchemes.TryOpen("https://example.org/x", out _));
+        Assert.False(LinkSchemes.TryOpen("file:///etc/passwd", out _));
+        var history = new ViewerHistory();
+        var here = new ViewPlace(0, 0, 0, 1);
+        history.Push(here);
+        Assert.True(history.TryBack(new ViewPlace(5, 0, 0, 1), out var back));
+        Assert.Equal(here, back);
+        Assert.True(history.TryForward(back, out var forward));
+        Assert.Equal(5, forward.Page);
+        Assert.False(history.CanForward);
+    }
+
+    [Fact]
+    public void XmpPacketReadsItsProperties()
+    {
+        var xmp = XmpPacket.Parse("""
+            <x:xmpmeta xmlns:x="adobe:ns:meta/"><rdf:RDF xmlns:rdf="http://www.w3.org/1999/02/22-rdf-syntax-ns#">
+            <rdf:Description rdf:about="" xmlns:pdf="http://ns.adobe.com/pdf/1.3/" xmlns:xmp="http://ns.adobe.com/xap/1.0/" xmlns:dc="http://purl.org/dc/elements/1.1/"
+              pdf:Producer="qpdf" xmp:CreatorTool="Tool 1"><dc:title><rdf:Alt><rdf:li xml:lang="x-default">Каталог</rdf:li></rdf:Alt></dc:title></rdf:Description>
+            </rdf:RDF></x:xmpmeta>
+            """);
+        Assert.Equal(("qpdf", "Tool 1", "Каталог"), (xmp.Producer, xmp.CreatorTool, xmp.Title));
+    }
+
+    [Fact]
+    public void ModulesAndTheirMenu()
+    {
+        var registry = ModuleRegistry.CreateDefault(new Dictionary<string, bool>());
+        Assert.NotEmpty(registry.Core);
+        var entries = ModuleMenuLayout.Entries(registry);
+        Assert.Contains(entries, e => e.Kind == ModuleMenuEntryKind.CoreList);
+    }
+
+    [Fact]
+    public void UiHelperRules()
+    {
+        Assert.Equal([90, 0, 270], PageRotation.Apply([0, 0, 180], [0, 2, 0, 7], PageTurn.Clockwise));
+        Assert.Equal("1, 3, 5–9", PageRotation.PageList([4, 0, 2, 5, 6, 7, 8]));
+        Assert.True(UnsavedTempClose.Closes(CloseAnswer.DontSave, saved: false));
+        Assert.False(UnsavedTempClose.Closes(CloseAnswer.Save, saved: false));
+        Assert.False(UnsavedTempClose.Closes(CloseAnswer.Cancel, saved: true));
+        Assert.Equal(Workspace.Document, Workspaces.Of("unknown"));
+        Assert.Equal(RevealKind.None, RevealInFolder.Resolve(null).Kind);
+        var live = new LiveSet<int>(2);
+        live.Touch(1); live.Touch(2); live.Touch(3);
+        Assert.False(live.Contains(1));
+        Assert.Equal(RotateEntryKind.Current, RotateMenu.Build(3, 0, [], false)[0].Kind);
+    }
+
+    [Fact]
+    public void UpdateDecisionsAndFeedAddress()
+    {
+        Assert.Equal("https://updates.example/beta", UpdateFeed.Resolve("beta", "https://updates.example/beta", null, null, out var source, out _));
+        Assert.Equal("env", source);
+        Assert.Null(UpdateFeed.Resolve("Beta", null, null, null, out _, out var reason));
+        Assert.Equal("unknown-channel", reason);
+        Assert.Null(UpdateFeed.Resolve("stable", "ftp://x", null, null, out _, out reason));
+        Assert.Equal("bad-url", reason);
+        Assert.True(UpdatePolicy.IsTimerDue(null, DateTime.UtcNow, 24));
+        Assert.False(UpdatePolicy.IsTimerDue(DateTime.UtcNow.AddHours(-1), DateTime.UtcNow, 24));
+        var state = new UpdateCheckState();
+        state.FinishCheck(UpdateCheckOutcome.Ready, "2.0");
+        state.FinishCheck(UpdateCheckOutcome.Error);
+        Assert.Equal(UpdateCheckOutcome.Ready, state.Outcome);
+    }
+
+    [Fact]
+    public async Task WithoutAKernelPackageTheBackendIsUnavailable()
+    {
+        Environment.SetEnvironmentVariable(KernelPackage.PackageVariable, Path.Combine(_dir, "no-kernel"));
+        try
+        {
+            Assert.Null(KernelRuntime.TryPackage());
+            var error = await Assert.ThrowsAsync<KernelWorkerException>(() => KernelRuntime.GetWorkerAsync(default));
+            Assert.Equal("backend-unavailable", error.Code);
+        }
+        finally { Environment.SetEnvironmentVariable(KernelPackage.PackageVariable, null); }
+        Assert.Equal("Модуль анализа PDF: встроенный", AboutText.Kernel(null));
+        Assert.Equal("Модуль анализа PDF: выпуск 12345678", AboutText.Kernel(new KernelPackage(_dir, "x", "1234567890", "f")));
+    }
+}
