@@ -197,3 +197,31 @@ public sealed class CoreTests : IDisposable
         Assert.Equal("Модуль анализа PDF: выпуск 12345678", AboutText.Kernel(new KernelPackage(_dir, "x", "1234567890", "f")));
     }
 }
+
+public class AnalysisAndPrintingTests
+{
+    [Fact]
+    public void ResolutionLevelsAndMaskCarriers()
+    {
+        // A later level is worse: the page's worst level is the maximum.
+        Assert.Equal(PpiLevel.VeryLow, new[] { PpiLevel.Ok, PpiLevel.VeryLow, PpiLevel.BelowTarget }.Max());
+        Assert.Equal(PpiLevel.Low, ImageGroups.Lower(PpiLevel.VeryLow));
+        Assert.True(ImageGroups.Severity(PpiLevel.Low) > ImageGroups.Severity(PpiLevel.Unknown));
+        // A 2x2 carrier at 72 ppi with a 400x300 soft mask is rebased onto the mask grid.
+        var carrier = new VelvaZa.PdfCore.Queries.PdfColourImageMetadata(false, 2, 2,
+            new VelvaZa.PdfCore.Queries.PdfColourMaskGrid(400, 300, VelvaZa.PdfCore.Queries.PdfCoverageState.Verified, []), null);
+        var rebased = MaskCarrier.Apply(carrier, 72, 72);
+        Assert.Equal((MaskCarrier.State.Rebased, 14400d, 10800d), (rebased.State, rebased.PpiX!.Value, rebased.PpiY!.Value));
+        var unknown = MaskCarrier.Apply(carrier with { SoftMask = carrier.SoftMask! with { State = VelvaZa.PdfCore.Queries.PdfCoverageState.Partial } }, 72, 72);
+        Assert.Equal(MaskCarrier.State.MaskSizeUnknown, unknown.State);
+    }
+
+    [Fact]
+    public void PrintSequenceAndUnits()
+    {
+        Assert.Equal([1, 2, 3, null, 1, 2, 3], VelvaZa.Core.Printing.PrintLayout.Sequence([1, 2, 3], 2, true, VelvaZa.Core.Printing.PrintDuplex.LongEdge));
+        Assert.Equal([1, 1, 2, 2], VelvaZa.Core.Printing.PrintLayout.Sequence([1, 2], 2, false, VelvaZa.Core.Printing.PrintDuplex.Off));
+        Assert.Equal(72.0, VelvaZa.Core.Printing.PrintLayout.PointsPerUnit(VelvaZa.Core.Printing.PrintUnits.Inches));
+        Assert.Equal(1, VelvaZa.Core.Printing.PrintLayout.PointsPerUnit(VelvaZa.Core.Printing.PrintUnits.Points));
+    }
+}
