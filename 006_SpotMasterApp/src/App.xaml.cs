@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using Microsoft.UI.Xaml;
 namespace SpotMaster.App;
 

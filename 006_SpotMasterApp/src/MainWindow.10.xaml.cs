@@ -14,12 +14,10 @@ using Windows.Graphics;
 using Windows.Storage.Pickers;
 using WinRT.Interop;
 using System.Runtime.InteropServices;
-using VelvaZa.PdfCore.Color;
 using VelvaZa.PdfCore.Documents;
 using Microsoft.Web.WebView2.Core;
 using Windows.Storage;
 using Windows.UI;
-using PdfSize = VelvaZa.PdfCore.Geometry.PdfSize;
 
 namespace SpotMaster.App;
 
@@ -242,6 +240,7 @@ public sealed partial class MainWindow : Window
         CancellationTokenSource cancel) =>
         Task.Run(() => PickWhiteFragment(page.Data, source.Item4, source.Item3, point, null, cancel.Token));
 
+#if SPOTMASTER_FOREIGN_CODE // SaveProjectAsync over web-export types that exist nowhere
     private async Task SaveProjectAsync()
     {
         if (_source is null) return;
@@ -267,4 +266,5 @@ public sealed partial class MainWindow : Window
                 Status.Text = "Сохранено · " + file.Name;
             });
     }
+#endif
 }

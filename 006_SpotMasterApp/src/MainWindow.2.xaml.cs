@@ -10,11 +10,7 @@ using Microsoft.UI.Xaml.Media.Imaging;
 using Microsoft.UI.Xaml.Navigation;
 using Microsoft.UI.Xaml.Shapes;
 using Microsoft.Win32;
-using VelvaZa.PdfCore.Content;
-using VelvaZa.PdfCore.Content.Vector;
 using VelvaZa.PdfCore.Documents;
-using VelvaZa.PdfCore.SimpleObjects;
-using SpotMaster.Core;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Windows.Storage;
@@ -22,7 +18,6 @@ using Windows.Storage.Pickers;
 using Windows.Storage.Provider;
 using Windows.System;
 using Windows.UI.ViewManagement;
-using WinColor = Windows.UI.Color;
 
 namespace SpotMaster.App;
 
@@ -81,7 +76,7 @@ public sealed partial class MainWindow
         PageMask next = history.Value.AddManualMask(out var id);
         history.Apply(next, $"Новая маска · Маска {next.ManualMaskFor(id)!.Number}");
         SelectObject(id);
-        if (_mode == PreviewMode.Mask && _tool is Tool.Object or Tool.Pen or Tool.Eraser)
+        if (_mode == PreviewMode.Mask && _tool is Tool.Objects or Tool.Brush or Tool.Eraser)
             SetView(PreviewMode.Overlay);
         Changed();
         RevealActiveMask();
@@ -145,7 +140,7 @@ public sealed partial class MainWindow
         e.Handled = true;
         // Capture is released and the event is handled even when the edit is refused, for example
         // while busy or after the tool changed.
-        if (_busy || _tool != Tool.Object
+        if (_busy || _tool != Tool.Objects
             || _page is not { Data: { } data }
             || History is not { } history) return;
         // The gesture is a click only if it never became a drag and also ends within click
@@ -228,7 +223,7 @@ public sealed partial class MainWindow
     }
     private void RefreshObjectSelection()
     {
-        if (_tool != Tool.Object) return;
+        if (_tool != Tool.Objects) return;
         PageMask? mask = History?.Value;
         bool canEditLayer = mask is not null && CanEditActiveObjectLayer(mask);
         ObjectActiveLayerTarget.IsEnabled = canEditLayer;
@@ -540,10 +535,10 @@ public sealed partial class MainWindow
         // Priority order is repair delete, then framing preview, then edge pick, then region, then
         // whole object.
         PhotoGestureAction action = repairingPhoto
-            ? PhotoGestureAction.Delete
-            : bakingPreview ? PhotoGestureAction.Preview
-            : edgePick ? PhotoGestureAction.EdgePick
-            : regionEdit ? PhotoGestureAction.Region
+            ? PhotoGestureAction.RepairFrame
+            : bakingPreview ? PhotoGestureAction.Whole
+            : edgePick ? PhotoGestureAction.RefineEdge
+            : regionEdit ? PhotoGestureAction.ModelPoint
             : PhotoGestureAction.Object;
         // The hovered photo layer has to be read before ClearPhotoHover discards it. It is read
         // only for a fresh add with no layer selected.

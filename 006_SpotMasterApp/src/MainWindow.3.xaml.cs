@@ -21,7 +21,6 @@ using VelvaZa.PdfCore;
 using VelvaZa.PdfCore.Documents;
 using VelvaZa.PdfCore.Geometry;
 using VelvaZa.PdfCore.Qpdf;
-using SpotMaster.Inference;
 namespace SpotMaster.App;
 public sealed partial class MainWindow
 {

@@ -11,9 +11,7 @@ using Microsoft.UI.Xaml.Media.Imaging;
 using Microsoft.UI.Xaml.Shapes;
 using Microsoft.Windows.AppNotifications;
 using VelvaZa.Color;
-using VelvaZa.PdfCore.Common;
 using VelvaZa.PdfCore.Documents;
-using VelvaZa.PdfCore.Writing;
 using Windows.Graphics;
 
 namespace SpotMaster.App;

@@ -16,12 +16,7 @@ using Microsoft.UI.Xaml.Navigation;
 using Microsoft.UI.Xaml.Shapes;
 using Microsoft.Web.WebView2.Core;
 using VelvaZa.Color;
-using VelvaZa.PdfCore.Analysis;
 using VelvaZa.PdfCore.Geometry;
-using VelvaZa.PdfCore.Ops;
-using VelvaZa.PdfCore.QPdf;
-using SpotMaster.Utilities;
-using SpotMaster.Views;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.Storage.Streams;
@@ -268,6 +263,7 @@ public sealed partial class MainWindow
         }
     }
 
+#if SPOTMASTER_FOREIGN_CODE // SaveProjectAsync over project types that exist nowhere
     private async Task SaveProjectAsync()
     {
         // Saving is refused during photo repair, matching SaveButton's enablement in Refresh.
@@ -327,6 +323,7 @@ public sealed partial class MainWindow
             });
         });
     }
+#endif
 
     private async void LoadProjectClick(object sender, RoutedEventArgs e)
     {

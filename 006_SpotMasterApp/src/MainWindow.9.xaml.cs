@@ -27,12 +27,8 @@ using Microsoft.UI.Xaml.Navigation;
 using Microsoft.UI.Xaml.Shapes;
 using Microsoft.UI.Xaml.Hosting;
 using Microsoft.Windows.Storage.Pickers;
-using VelvaZaReader;
-using VelvaZaReader.Rendering;
 using Windows.System;
 using WinRT.Interop;
-using WindowsIcon = System.Drawing.Icon;
-using WindowsPath = System.IO.Path;
 
 namespace SpotMaster.App;
 

@@ -1,6 +1,5 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using SpotMaster.Core;
 using Windows.Foundation;
 using Windows.Storage;
 

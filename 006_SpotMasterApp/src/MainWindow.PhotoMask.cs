@@ -71,6 +71,7 @@ public sealed partial class MainWindow
         await _pageTask;
     }
 
+#if SPOTMASTER_FOREIGN_CODE // twin of AddPhotoModelPointAsync in MainWindow.11 over PhotoMask members that exist nowhere
     private async Task AddPhotoModelPointAsync(
         PagePreview page,
         MaskHistory history,
@@ -93,6 +94,7 @@ public sealed partial class MainWindow
         };
         await UpdatePhotoMaskAsync(page, history, image, next, point, modelPoint: true);
     }
+#endif
 
     private async Task UpdatePhotoMaskAsync(
         PagePreview page,

@@ -3,8 +3,6 @@ using Microsoft.UI.Input;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Input;
 using Microsoft.UI.Xaml.Media.Imaging;
-using SpotMaster.Core;
-using SpotMaster.Inference;
 using Windows.Foundation;
 using Windows.Storage.Streams;
 

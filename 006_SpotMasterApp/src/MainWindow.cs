@@ -19,6 +19,7 @@ namespace SpotMaster.App
         private async void AutomaticWhiteClick(object sender, RoutedEventArgs args)
             => await CalculateAutomaticWhiteAsync();
 
+#if SPOTMASTER_FOREIGN_CODE // twin of CalculateAutomaticWhiteAsync in MainWindow.11 over types of another version
         private async Task CalculateAutomaticWhiteAsync(
             CanvasPoint? sample = null,
             bool? withoutWhite = null,
@@ -68,6 +69,7 @@ namespace SpotMaster.App
             });
             await _pageTask;
         }
+#endif
 
         private UnderbaseSettings CurrentUnderbaseSettings()
         {
@@ -180,7 +182,7 @@ namespace SpotMaster.App
         {
             get
             {
-                if (_tool != Tool.Object || HoveredObject is not { } candidate || History is not { } history)
+                if (_tool != Tool.Objects || HoveredObject is not { } candidate || History is not { } history)
                     return false;
                 return ObjectClickRemoves(
                     history.Value,
@@ -255,7 +257,7 @@ namespace SpotMaster.App
                 }
                 return;
             }
-            if (_tool == Tool.Object && properties.IsRightButtonPressed)
+            if (_tool == Tool.Objects && properties.IsRightButtonPressed)
             {
                 UpdateCandidate(PointerLocation(e));
                 if (_candidates.Length > 1)
@@ -283,7 +285,7 @@ namespace SpotMaster.App
                 e.Handled = true;
                 return;
             }
-            if (_tool == Tool.Object)
+            if (_tool == Tool.Objects)
             {
                 StartObjectGesture(e, point);
                 e.Handled = true;
@@ -392,7 +394,7 @@ namespace SpotMaster.App
                     StrokePreview.Points.Add(AtZoom(point));
                 }
             }
-            else if (_tool == Tool.Object) UpdateCandidate(point);
+            else if (_tool == Tool.Objects) UpdateCandidate(point);
             else if (_tool == Tool.Photo) UpdatePhotoHover(point);
             RefreshSelectionCue();
         }
@@ -517,7 +519,7 @@ namespace SpotMaster.App
             _canvasPointer = PointerLocation(e);
             RefreshProbeReading();
             RefreshBrushTip();
-            if (!PickingContour && !_busy && _tool == Tool.Object) UpdateCandidate(_canvasPointer.Value);
+            if (!PickingContour && !_busy && _tool == Tool.Objects) UpdateCandidate(_canvasPointer.Value);
             if (!PickingContour && _tool == Tool.Region) UpdateRegionHover(_canvasPointer.Value);
             if (!PickingContour && _tool == Tool.Photo) UpdatePhotoHover(_canvasPointer.Value);
             if (_tool == Tool.SelectiveWhite) UpdateWhiteFragmentHover(_canvasPointer.Value);
@@ -548,7 +550,7 @@ namespace SpotMaster.App
                 && _canvasPointer is { } point && _page is not null && History is not null
                 && point.X >= 0 && point.Y >= 0
                 && point.X <= _page.Data.WidthPt && point.Y <= _page.Data.HeightPt
-                && (_tool == Tool.Object && _objectGesture is not { IsMoveGesture: true } &&
+                && (_tool == Tool.Objects && _objectGesture is not { IsMoveGesture: true } &&
                        _lastPointer == point && HoveredObject is not null && CanApplyObjectAtPointer(History.Value)
                     || (_tool == Tool.Photo && CanStartPhotoAt(_page, History.Value, point))
                     || (_tool == Tool.Region && _regionGesture is null && _regionHover is not null));
@@ -573,7 +575,7 @@ namespace SpotMaster.App
         private void RefreshBrushTip()
         {
             if (BrushTip is null) return;
-            if (_busy || PickingContour || _tool is not (Tool.Paint or Tool.Eraser) ||
+            if (_busy || PickingContour || _tool is not (Tool.Brush or Tool.Eraser) ||
                 _canvasPointer is not { } point || _page is null ||
                 point.X < 0 || point.Y < 0 ||
                 point.X > _page.Data.WidthPt || point.Y > _page.Data.HeightPt)
@@ -617,7 +619,7 @@ namespace SpotMaster.App
 
         private void DrawCandidate()
         {
-            if (!PickingContour && _tool == Tool.Object && HoveredObject is { } candidate && _mode != PreviewMode.Mask)
+            if (!PickingContour && _tool == Tool.Objects && HoveredObject is { } candidate && _mode != PreviewMode.Mask)
             {
                 var geometry = new PathGeometry { FillRule = FillRule.EvenOdd };
                 foreach (double[][] ring in candidate.Rings)

@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text.Json;
-using CoreWindow = Windows.UI.Core.CoreWindow;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
@@ -19,7 +18,7 @@ public sealed partial class MainWindow : Window
 {
     void RefreshObjectCandidateFeedback()
     {
-        bool maskTarget = _tool == Tool.Object && !PickingContour;
+        bool maskTarget = _tool == Tool.Objects && !PickingContour;
         SpotObject? tip = HoveredObject;
         if (!maskTarget || tip is null)
         {
