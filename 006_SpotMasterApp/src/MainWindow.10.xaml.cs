@@ -23,6 +23,7 @@ namespace SpotMaster.App;
 
 public sealed partial class MainWindow : Window
 {
+#if SPOTMASTER_FOREIGN_CODE // unreferenced twin of CalculateAutomaticWhiteAsync over types of another version
     private async Task UnderbaseWhiteAsync(PagePreview? requested = null)
     {
         // Page, source and the previous material are captured before any await, so switching pages
@@ -116,14 +117,15 @@ public sealed partial class MainWindow : Window
                 : "Подложка по цвету рассчитана · слой вне печати.";
         }, detail => ShowOperationError("Не удалось рассчитать белую подложку", detail, InfoBarSeverity.Error));
     }
+#endif
 
     private async Task RunPhotoRepairAsync(PhotoRepair repair,
                                           PdfSourceSession source,
                                           PhotoBox frame,
                                           CanvasPoint[] positive,
-                                          CanvasPoint[] negative)
+                                          CanvasPoint[] negative,
+                                          CancellationToken ct)
     {
-        await RunOperationAsync(async ct =>
         {
             // The edge raster is rendered once and reused by later repair clicks.
             if (repair.Raster is null)
@@ -152,7 +154,7 @@ public sealed partial class MainWindow : Window
                 ? "В точках уже нужное покрытие. Укажите пропуск или лишнюю заливку."
                 : "Предпросмотр участка. Примените правку, если контур подходит.";
             await _maskTask;
-        });
+        }
     }
 
     private static Task<RegionMatch> PickColorRegionAsync(ColorRegionPicker picker,
@@ -162,6 +164,7 @@ public sealed partial class MainWindow : Window
                                                           CancellationTokenSource cancel) =>
         Task.Run(() => picker.Pick(pixel, tolerance, limit, cancel.Token, false));
 
+#if SPOTMASTER_FOREIGN_CODE // unreferenced ink menu over ink types that exist nowhere
     private MenuFlyout? AddInkMenu(Microsoft.UI.Xaml.Controls.Primitives.ToggleButton button)
     {
         var page = _page;
@@ -232,6 +235,7 @@ public sealed partial class MainWindow : Window
         button.ContextFlyout = flyout;
         return flyout;
     }
+#endif
 
     private static Task<RegionMatch> PickWhiteFragmentAsync(
         PagePreview page,

@@ -13,29 +13,31 @@ namespace SpotMaster.App;
 
 public sealed partial class MainWindow
 {
-    private sealed partial class cq
+    // Opening a project: the mask, inks and view are restored for the PDF open now.
+    private async Task OpenProjectAsync(string path)
     {
-        internal async Task RestoreMaskAsync()
+        if (_source is not { } source || _page is not { } page) return;
+        _pageTask = WithBusyAsync("Открываем проект…", async ct =>
         {
             // The window can close while the project loads, so state must not be touched after
             // that.
-            MaskProject project = await MaskProject.LoadAsync(file.Path, adl._source.Revision.Sha256, adl._page.Data.PageCount);
-            if (adl._closed)
+            MaskProject project = await MaskProject.LoadAsync(path, source.Revision.Sha256, page.Data.PageCount);
+            if (_closed)
             {
                 return;
             }
 
             // All three maps are emptied first, so pages missing from the project keep none of the
             // old masks or inks.
-            adl._pages.Clear();
-            adl._otherInks.Clear();
-            adl._inkNames.Clear();
+            _pages.Clear();
+            _otherInks.Clear();
+            _inkNames.Clear();
             foreach (var (pageIndex, mask) in project.Pages)
             {
-                adl._pages.Add(pageIndex, new MaskHistory(mask));
+                _pages.Add(pageIndex, new MaskHistory(mask));
                 // A project without ink names, or without an entry for this page, falls back to
                 // "White".
-                adl._inkNames[pageIndex] = project.InkNames?.GetValueOrDefault(pageIndex) ?? "White";
+                _inkNames[pageIndex] = project.InkNames?.GetValueOrDefault(pageIndex) ?? "White";
             }
 
             if (project.OtherInks != null)
@@ -43,28 +45,29 @@ public sealed partial class MainWindow
                 foreach (var (pageIndex, inks) in project.OtherInks)
                 {
                     // Each restored mask starts its own MaskHistory.
-                    adl._otherInks.Add(pageIndex, inks.ToDictionary(p => p.Key, p => new MaskHistory(p.Value)));
+                    _otherInks.Add(pageIndex, inks.ToDictionary(p => p.Key, p => new MaskHistory(p.Value)));
                 }
             }
 
-            adl.OpenInkPage(adl._page);
-            adl._whiteSelection = null;
-            adl._showActiveOnly = adl._previewBeforeEdits = false;
-            adl._layerThumbnails.Clear();
-            adl.SetTool(Tool.Hand);
-            adl.SetView(PreviewMode.Overlay);
+            OpenInkPage(page);
+            _whiteSelection = null;
+            _showActiveOnly = _previewBeforeEdits = false;
+            _layerThumbnails.Clear();
+            SetTool(Tool.Hand);
+            SetView(PreviewMode.Overlay);
             // The restored state matches the saved project, so it counts as unsaved only after a
             // later edit.
-            adl._dirty = false;
-            adl._selectedStroke = null;
-            adl._newPhotoRequested = false;
-            adl.SelectObject(null);
-            adl._objectTarget = ObjectTarget.Group;
-            adl.ResetCandidate();
+            _dirty = false;
+            _selectedStroke = null;
+            _newPhotoRequested = false;
+            SelectObject(null);
+            _objectTarget = ObjectTarget.Group;
+            ResetCandidate();
             // Redraw runs last, after every view and selection field has been reset.
-            adl.RedrawMask();
-            adl.Status.Text = "Маска восстановлена";
-        }
+            RedrawMask();
+            Status.Text = "Маска восстановлена";
+        });
+        await _pageTask;
     }
 
     private sealed class InkExportState
@@ -158,32 +161,9 @@ public sealed partial class MainWindow
 
     private async Task AddRepairPointAsync(CanvasPoint point, bool background)
     {
-        bq c = new bq();
-        c.abr = this;
-        if (_busy)
-        {
+        if (_busy || _source is not { } source || _photoRepair is not { } repair || repair.Frame is not { } frame)
             return;
-        }
-
-        c.source = _source;
-        if (c.source == null)
-        {
-            return;
-        }
-
-        c.repair = _photoRepair;
-        if (c.repair == null)
-        {
-            return;
-        }
-
-        c.frame = c.repair.Frame;
-        if (c.frame == null)
-        {
-            return;
-        }
-
-        if (point.X < c.frame.TopLeft.X || point.X >= c.frame.BottomRight.X || point.Y < c.frame.TopLeft.Y || point.Y >= c.frame.BottomRight.Y || !c.repair.Image.Contains(point))
+        if (point.X < frame.TopLeft.X || point.X >= frame.BottomRight.X || point.Y < frame.TopLeft.Y || point.Y >= frame.BottomRight.Y || !repair.Image.Contains(point))
         {
             Status.Text = "Поставьте точку внутри рамки правки.";
             return;
@@ -191,7 +171,7 @@ public sealed partial class MainWindow
 
         // The limit covers both lists together. It is checked before appending, so at most 24
         // points ever exist.
-        if (c.repair.Foreground.Length + c.repair.Background.Length >= 24)
+        if (repair.Foreground.Length + repair.Background.Length >= 24)
         {
             Status.Text = $"В участке уже {24} точек.";
             return;
@@ -199,81 +179,104 @@ public sealed partial class MainWindow
 
         // A background point extends only the negative list, and a model point only the positive
         // one.
-        c.positive = background ? c.repair.Foreground : [.. c.repair.Foreground, point];
-        c.negative = background ? [.. c.repair.Background, point] : c.repair.Background;
+        CanvasPoint[] positive = background ? repair.Foreground : [.. repair.Foreground, point];
+        CanvasPoint[] negative = background ? [.. repair.Background, point] : repair.Background;
         // The running task is kept in the field so other code can wait for it.
-        _pageTask = WithCanvasBusyAsync("Считаем участок по исходному растру…", point, c.abs);
+        _pageTask = WithCanvasBusyAsync("Считаем участок по исходному растру…", point,
+            ct => RunPhotoRepairAsync(repair, source, frame, positive, negative, ct));
         await _pageTask;
     }
 
     private async Task CalculateAutomaticWhiteAsync(CanvasPoint? sample, bool? withoutWhite, bool? clearBackground)
     {
-        bl c = new bl();
-        c.abf = this;
-        c.sample = sample;
-        if (_busy || _closed || !AutomaticWhiteButton.IsEnabled)
-        {
+        if (_busy || _closed || !AutomaticWhiteButton.IsEnabled || _source is not { } source || _page is not { } page || History is not { } history)
             return;
-        }
-
-        c.source = _source;
-        if (c.source == null)
-        {
-            return;
-        }
-
-        c.page = _page;
-        if (c.page == null)
-        {
-            return;
-        }
-
-        c.history = History;
-        if (c.history == null)
-        {
-            return;
-        }
-
-        c.before = c.history.Value;
-        c.previous = c.before.Material;
-        c.settings = CurrentUnderbaseSettings();
+        PageMask before = history.Value;
+        var previous = before.Material;
+        UnderbaseSettings settings = CurrentUnderbaseSettings();
         // An explicit argument wins, then the previous material's setting, then false.
-        c.noIslands = withoutWhite ?? c.previous?.WithoutWhiteInIslands ?? false;
+        bool noIslands = withoutWhite ?? previous?.WithoutWhiteInIslands ?? false;
         // With no explicit choice, clearing is on only if the previous material had a background
         // colour. With no previous material it is off.
-        c.clear = clearBackground ?? c.previous?.BackgroundCmyk != null;
-        _pageTask = WithBusyAsync("Читаем страницу для расчёта White…", c.abg, c.abh);
+        bool clear = clearBackground ?? previous?.BackgroundCmyk != null;
+        _pageTask = WithBusyAsync("Читаем страницу для расчёта White…", async ct =>
+        {
+            using var raster = await page.RenderForUnderbaseAsync(source, ct);
+            var stageUpdates = true;
+            IProgress<string> progress = new Progress<string>(message =>
+            {
+                if (stageUpdates && !_closed) Status.Text = message;
+            });
+            PageMask clean;
+            string? color;
+            try
+            {
+                (clean, color) = await Task.Run(() =>
+                {
+                    var pixel = sample is { } value ? MaterialUnderbase.Sample(page.Data, raster, value) : (int?)null;
+                    // Without a new sample, a colour that was sampled before, or one that is not
+                    // stock white, is reused. This keeps a rerun from falling back to stock white.
+                    if (pixel is null && previous is not null && (previous.SampledColor || !previous.UsesStockWhite))
+                        pixel = previous.Rgb;
+                    var detected = StockWhiteRaster.Calculate(page.Data, raster, settings, ct, pixel, !noIslands,
+                        false, clear, progress);
+                    // No white detected means the mask stays as `before` with no colour, which the
+                    // warning below reports.
+                    if (detected.White.Length == 0) return (before, (string?)null);
+                    progress.Report("Проверяем геометрию подложки…");
+                    var mask = MaterialUnderbase.InstallStock(before, detected,
+                        pixel is not null, noIslands, clear, out var installedColor);
+                    MaskGeometry.Build(page.Data, mask.ForPrint(), false, ct);
+                    return (mask, installedColor);
+                }, ct);
+            }
+            finally
+            {
+                // Progress posts back to the UI thread, so reports can arrive after the worker
+                // ends. Turning this off stops them from overwriting the statuses set below.
+                stageUpdates = false;
+            }
+            if (_closed) return;
+            if (color is null)
+            {
+                ShowOperationError("Белая подложка пуста",
+                    "Уменьшите обжим или размер минимальной детали и повторите расчёт.",
+                    InfoBarSeverity.Warning);
+                return;
+            }
+            SelectObject(color);
+            _previewBeforeEdits = _showActiveOnly = false;
+            // Sampling tools stay active only for a sampled run, so a plain recalculation drops
+            // back to the hand tool.
+            if (sample is null && _tool is Tool.Material or Tool.SelectiveWhite)
+                SetTool(Tool.Hand);
+            // Only a new mask instance gets an undo entry, so a run that changes nothing adds no
+            // history step.
+            if (!ReferenceEquals(before, clean)) { history.Apply(clean, "Автоматическая подложка"); Changed(); }
+            ClearWhiteLoss();
+            _materialPicking = false;
+            _materialBox = null;
+            _materialLetters = [];
+            DrawMaterialBox();
+            Status.Text = "Строим предпросмотр пластины…";
+            SetView(PreviewMode.Mask);
+            RevealActiveMask();
+            // Waits for the preview rebuild so the final status appears after the plate preview.
+            await _maskTask;
+            if (_closed) return;
+            Status.Text = clean.IsInPrint(color)
+                ? "Подложка по цвету рассчитана."
+                : "Подложка по цвету рассчитана · слой вне печати.";
+        }, detail => ShowOperationError("Не удалось рассчитать белую подложку", detail, InfoBarSeverity.Error));
         await _pageTask;
     }
 
     private async void RemoveSmallDefects()
     {
-        bj c = new bj();
-        c.abb = this;
-        if (_busy || _closed || _photoRepair != null)
-        {
+        if (_busy || _closed || _photoRepair != null || _page is not { } page || History is not { } history
+            || history.Value.PhotoFor(_activeObjectId) is not { } photo)
             return;
-        }
-
-        c.page = _page;
-        if (c.page == null)
-        {
-            return;
-        }
-
-        c.history = History;
-        if (c.history == null)
-        {
-            return;
-        }
-
-        c.photo = c.history.Value.PhotoFor(_activeObjectId);
-        if (c.photo == null)
-        {
-            return;
-        }
-
-        c.before = c.history.Value;
+        PageMask before = history.Value;
         NumberBox size = new NumberBox();
         size.Header = "Максимальный размер, мм";
         size.Value = 1;
@@ -286,17 +289,30 @@ public sealed partial class MainWindow
         Microsoft.UI.Xaml.Controls.StackPanel panel = new Microsoft.UI.Xaml.Controls.StackPanel(){Spacing = 12};
         panel.Children.Add(text);
         panel.Children.Add(size);
-        Microsoft.UI.Xaml.Controls.ContentDialog dialog = new Microsoft.UI.Xaml.Controls.ContentDialog(){XamlRoot = Root.XamlRoot, Title = "Убрать мелкие дефекты · " + OwnerTitle(c.photo.Id), Content = panel, PrimaryButtonText = "Применить", CloseButtonText = "Отмена", DefaultButton = ContentDialogButton.Primary};
+        Microsoft.UI.Xaml.Controls.ContentDialog dialog = new Microsoft.UI.Xaml.Controls.ContentDialog(){XamlRoot = Root.XamlRoot, Title = "Убрать мелкие дефекты · " + OwnerTitle(photo.Id), Content = panel, PrimaryButtonText = "Применить", CloseButtonText = "Отмена", DefaultButton = ContentDialogButton.Primary};
         // The dialog is modal but awaited, so work may have started or the mask may have changed
         // while it was open. Apply only if the same object is active, the history object is the
         // same, and its value is still the snapshot taken before the dialog.
-        if (await dialog.ShowAsync() != ContentDialogResult.Primary || _busy || _closed || _activeObjectId != c.photo.Id || !ReferenceEquals(History, c.history) || !ReferenceEquals(c.before, c.history.Value))
+        if (await dialog.ShowAsync() != ContentDialogResult.Primary || _busy || _closed || _activeObjectId != photo.Id || !ReferenceEquals(History, history) || !ReferenceEquals(before, history.Value))
         {
             return;
         }
 
-        c.sizeMm = size.Value;
-        _pageTask = WithBusyAsync("Проверяем мелкие дефекты…", c.abc, null);
+        double sizeMm = size.Value;
+        _pageTask = WithBusyAsync("Проверяем мелкие дефекты…", async ct =>
+        {
+            var cleaned = await Task.Run(() => MaskGeometry.CleanPhotoLayer(page.Data, before, photo.Id, sizeMm, ct), ct);
+            if (_closed) return;
+            if (ReferenceEquals(cleaned, before))
+            {
+                Status.Text = "Мелких дефектов не найдено.";
+                return;
+            }
+            history.Apply(cleaned, "Убрать мелкие дефекты");
+            Changed();
+            RedrawMask();
+            Status.Text = "Мелкие дефекты убраны.";
+        });
         await _pageTask;
     }
 

@@ -64,6 +64,7 @@ public sealed partial class MainWindow : Window
         catch (Exception ex) { if (!_closed) ShowPdfOpenError(ex.Message); }
     }
 
+#if SPOTMASTER_FOREIGN_CODE // unreferenced project opener of another version
     private async void OpenProject_Click(object sender, RoutedEventArgs e)
     {
         if (_busy || _source is null || _page == null || _closed) return;
@@ -78,6 +79,7 @@ public sealed partial class MainWindow : Window
         }
         catch (Exception ex) { if (!_closed) ShowError(ex.Message); }
     }
+#endif
 
     private async void ShowHistoryAsync()
     {
@@ -101,6 +103,7 @@ public sealed partial class MainWindow : Window
             MoveHistory(history, list.SelectedIndex);
     }
 
+#if SPOTMASTER_FOREIGN_CODE // unreferenced layer merge over members that exist nowhere
     private async void OnMergeLayers(object? sender, RoutedEventArgs? e)
     {
         if (_busy || _page is not { } page || History is not { } history || _activeObjectId is not { } target) return;
@@ -131,4 +134,5 @@ public sealed partial class MainWindow : Window
         _pageTask = WithBusyAsync($"Присоединяем слои к «{title}»…", ct => MergePhotoLayersAsync(page, history, target, sources, ct), null);
         await _pageTask;
     }
+#endif
 }

@@ -128,7 +128,7 @@ public sealed partial class MainWindow
             case VirtualKey.Escape when _framingPhoto: CancelPhotoFrame(); break;
             case VirtualKey.Escape when PickingContour: CancelPhotoEdgePick(); break;
             case VirtualKey.Escape when _editingPhotoPrompts: StopPhotoPromptEditing(); break;
-            case VirtualKey.Escape when _tool is Tool.Objects or Tool.Region or Tool.Contour or Tool.Material: SetTool(Tool.Hand); break;
+            case VirtualKey.Escape when _tool is Tool.Objects or Tool.Region or Tool.Material: SetTool(Tool.Hand); break;
             case VirtualKey.B: SetTool(Tool.Brush); break;
             case VirtualKey.E: SetTool(Tool.Eraser); break;
             case VirtualKey.H: SetTool(Tool.Hand); break;
@@ -462,6 +462,7 @@ public sealed partial class MainWindow
         Status.Text = $"{OwnerTitle(id)} · {(options.ExcludeFromPrint ? "вне печати" : "в печати")}";
     }
 
+#if SPOTMASTER_FOREIGN_CODE // rename over stroke and manual-mask names that exist nowhere; RenameLayerClick in MainWindow.Fields.cs is built
     async void RenameLayerClick(object sender, RoutedEventArgs e)
     {
         if (_busy || _page is null || History is not { } masks) return;
@@ -529,6 +530,7 @@ public sealed partial class MainWindow
             RefreshLayerTarget();
         }
     }
+#endif
 
     void RefreshLayerTarget()
     {

@@ -567,6 +567,7 @@ public sealed partial class MainWindow
         _photoGesture = null; PhotoDragOutline.Visibility = Visibility.Collapsed;
         RefreshSelectionCue();
     }
+#if SPOTMASTER_FOREIGN_CODE // twin of EndPhotoGesture (MainWindow.Photos.cs) over PhotoGesture members that exist nowhere
     private async void FinishPhotoPrompt(PointerRoutedEventArgs e)
     {
         if (_photoGesture is not { } gesture || gesture.Pointer != e.Pointer.PointerId) return;
@@ -671,6 +672,7 @@ public sealed partial class MainWindow
         }
         catch (Exception exception) when (exception is not OutOfMemoryException) { ShowError(exception.Message); }
     }
+#endif
 
     /// <summary>
     /// The segmenter works from the mask as it was when the click happened, and the result replaces

@@ -106,6 +106,7 @@ public sealed partial class MainWindow
         Status.Text = "ЛКМ добавляет недостающую деталь, ПКМ убирает фон.";
     }
 
+#if SPOTMASTER_FOREIGN_CODE // twin of AddRepairPointAsync (MainWindow.11) over PhotoRepair members that exist nowhere
     private async Task AddPhotoRepairPointAsync(CanvasPoint point, bool background)
     {
         if (_photoRepair is not { } repair)
@@ -124,6 +125,7 @@ public sealed partial class MainWindow
         RefreshPhotoControls();
         Status.Text = check.Raw;
     }
+#endif
     private void AcceptPhotoRepairClick(object sender, RoutedEventArgs e)
     {
         if (!_busy && _photoRepair is { Preview: { } mask } repair)

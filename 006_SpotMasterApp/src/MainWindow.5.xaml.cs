@@ -406,10 +406,9 @@ public sealed partial class MainWindow : Window
 
     private async void UpdateWhiteFragmentHover(CanvasPoint point)
     {
-        if (_page is not { } page || _source is not { } source || !_init || _busy) return;
+        if (_page is not { } page || _source is not { } source || _busy) return;
         // Each hover cancels the previous one. Only the request still stored in _whiteHoverCancel
         // may write the hover fields.
-        var generation = RenderWhenInitialized();
         var cancel = new CancellationTokenSource();
         _whiteHoverCancel?.Cancel();
         _whiteHoverCancel = cancel;
@@ -418,7 +417,7 @@ public sealed partial class MainWindow : Window
             using var stock = await page.RenderForUnderbaseAsync(source, cancel.Token);
             // All of these are rechecked after the render await, because the page, the tool or the
             // busy state may have changed meanwhile.
-            if (_closed || !AwaitSettled(generation) || cancel.Token.IsCancellationRequested ||
+            if (_closed || cancel.Token.IsCancellationRequested ||
                 _busy || _page != page || _whiteSelectionGesture is not null ||
                 !ReferenceEquals(_whiteHoverCancel, cancel))
             {

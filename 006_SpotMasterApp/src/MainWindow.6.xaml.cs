@@ -175,7 +175,7 @@ public sealed partial class MainWindow
         HandTool.IsEnabled = RegionTool.IsEnabled = ready;
         // Brush, eraser and selection methods follow the Hand tool's enablement exactly.
         BrushTool.IsEnabled = EraserTool.IsEnabled = SelectionMethods.IsEnabled = HandTool.IsEnabled;
-        var history = History;
+        var history = History?.Value;
         var hasPhoto = history?.Photos.Length > 0;
         ClearPhotoButton.IsEnabled = ready && hasPhoto;
         ClearPhotoButton.Visibility = hasPhoto ? Visibility.Visible : Visibility.Collapsed;
@@ -560,8 +560,8 @@ public sealed partial class MainWindow
         _requestedMaskSize = MaskPreviewSize(page);
         // Stock view previews the print-ready mask, and the other views show the editing preview.
         _maskTask = PaintMaskAsync(page, _mode == PreviewMode.Stock
-            ? history.ForPrint()
-            : PreviewMask(history), _requestedMaskSize, _mode, version, _maskTask);
+            ? history.Value.ForPrint()
+            : PreviewMask(history.Value), _requestedMaskSize, _mode, version, _maskTask);
     }
 
     private (int Width, int Height) MaskPreviewSize(PagePreview page)

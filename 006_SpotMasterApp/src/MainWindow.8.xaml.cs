@@ -375,7 +375,7 @@ public sealed partial class MainWindow : Window
         FileMenu.Items.Add(PrintTestButton);
         MenuUndo.Click += UndoClick;
         MenuRedo.Click += RedoClick;
-        HistoryButton.Click += HistoryClick;
+        HistoryButton.Click += (_, _) => ShowHistoryAsync();
         OpenButton.Click += OpenClick;
         LoadButton.Click += LoadProjectClick;
         SaveButton.Click += SaveProjectClick;

@@ -67,6 +67,7 @@ public sealed partial class MainWindow : Window
         }
 
         public string Id { get; }
+        public LayerRowDetails Details => _details;
         public string Title => _details.Title;
         public int StrokeCount => _details.StrokeCount;
         public bool InPrint => _details.InPrint;

@@ -251,7 +251,7 @@ namespace SpotMaster.App
                 {
                     e.Handled = true;
                     if (_photoRepair?.Frame is not null)
-                        await AddPhotoRepairPointAsync(PointerLocation(e),
+                        await AddRepairPointAsync(PointerLocation(e),
                             properties.IsRightButtonPressed);
                     else StartPhotoPrompt(e, properties.IsRightButtonPressed);
                 }
@@ -428,7 +428,7 @@ namespace SpotMaster.App
             }
             if (_photoGesture is not null)
             {
-                FinishPhotoPrompt(e);
+                EndPhotoGesture(e);
                 return;
             }
             if (_stroke is not { } stroke) return;

@@ -333,6 +333,7 @@ public sealed partial class MainWindow : Window
             : $"Шаг {position} из {history.Steps.Count - 1} · {history.Steps[position].Label}";
     }
 
+#if SPOTMASTER_FOREIGN_CODE // history dialog over controls declared nowhere; the history button opens ShowHistoryAsync
     async void HistoryClick(object sender, RoutedEventArgs e)
     {
         if (History is not { } current || _busy || _photoRepair is not null ||
@@ -360,6 +361,7 @@ public sealed partial class MainWindow : Window
             row.StartBringIntoView(new BringIntoViewOptions { AnimationDesired = false, VerticalAlignmentRatio = 1 });
         list.Focus(FocusState.Programmatic);
     }
+#endif
 
     void InspectorSizeChanged(object sender, SizeChangedEventArgs e) =>
         InspectorLayout.Height = Math.Max(e.NewSize.Height, 466);

@@ -6,7 +6,7 @@ namespace SpotMaster.App;
 /// negative shrinks it; valid within <see cref="MaxOffsetMm"/> either way.</param>
 /// <param name="FeatherMm">The width of the transition between full mask
 /// and none, in millimetres, valid from 0 to <see cref="MaxFeatherMm"/>.</param>
-internal readonly record struct MaskEdge(double OffsetMm, double FeatherMm)
+internal record struct MaskEdge(double OffsetMm, double FeatherMm)
 {
     /// <summary>The largest offset, either way, a valid edge may have.</summary>
     internal const double MaxOffsetMm = 50;

@@ -14,7 +14,7 @@ internal sealed record MaskStroke(
     public CanvasPoint[][]? Area { get; init; }
 
     /// <summary>A stroke given by its filled area rather than by brushed points.</summary>
-    internal static MaskStroke FromArea(CanvasPoint[][] area, bool erase)
+    internal static MaskStroke FromArea(CanvasPoint[][] area, bool erase = false)
         => new([], 0d, erase) { Area = area };
 
     /// <summary>The anchor point recorded with the stroke, if any.</summary>
@@ -30,7 +30,7 @@ internal sealed record MaskStroke(
     public string? PdfObjectId { get; init; }
 
     /// <summary>Whether the stroke covers a point, within its reach.</summary>
-    internal bool Contains(CanvasPoint point, double tolerance)
+    internal bool Contains(CanvasPoint point, double tolerance = 0)
     {
         var area = Area;
         if (area is not null)

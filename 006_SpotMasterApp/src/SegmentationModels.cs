@@ -124,7 +124,7 @@ internal sealed record PhotoMask(
 /// </summary>
 /// <param name="Name">The layer's name in the output file.</param>
 /// <param name="ExcludeFromPrint">Leave the layer out of the print.</param>
-internal readonly record struct MaskLayerOptions(string Name, bool ExcludeFromPrint)
+internal record struct MaskLayerOptions(string Name, bool ExcludeFromPrint = false)
 {
     /// <summary>
     /// The longest name a mask layer may have.
@@ -136,7 +136,7 @@ internal readonly record struct MaskLayerOptions(string Name, bool ExcludeFromPr
     /// </summary>
     [property: System.Text.Json.Serialization.JsonIgnore(
         Condition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull)]
-    public int? WhitePercent { get; init; }
+    public int? WhitePercent { get; set; }
 
     /// <summary>
     /// True when the options are safe to use: the white percent, if any, lies
