@@ -187,7 +187,7 @@ public sealed partial class MainWindow
         await _pageTask;
     }
 
-    private async Task CalculateAutomaticWhiteAsync(CanvasPoint? sample, bool? withoutWhite, bool? clearBackground)
+    private async Task CalculateAutomaticWhiteAsync(CanvasPoint? sample = null, bool? withoutWhite = null, bool? clearBackground = null)
     {
         if (_busy || _closed || !AutomaticWhiteButton.IsEnabled || _source is not { } source || _page is not { } page || History is not { } history)
             return;

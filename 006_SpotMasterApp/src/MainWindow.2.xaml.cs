@@ -774,7 +774,7 @@ public sealed partial class MainWindow
 
     private async void MergePhotoLayersClick(object sender, RoutedEventArgs e)
     {
-        if (_busy || History is not { } history
+        if (_busy || _page is not { } page || History is not { } history
             || history.Value.PhotoFor(_activeObjectId) is not { } active
             || history.Value.ManualMaskFor(_activeObjectId) is not null
             || MergeablePhotoLayers(history.Value, _activeObjectId!) is not { } others
@@ -793,11 +793,10 @@ public sealed partial class MainWindow
         };
         dialog.Resources["ContentDialogMaxWidth"] = 460;
         if (await dialog.ShowAsync() != ContentDialogResult.Primary) return;
-        PageMask next = history.Value;
-        // The layers are folded into the active one one at a time. A single history entry is
+        // The layers are folded into the active one together. A single history entry is
         // recorded, so one undo restores them all.
-        foreach (PhotoMask photo in sources)
-            next = next.MergePhotoLayers(active.Id, photo.Id);
+        PageMask next = MaskGeometry.MergePhotoLayers(page.Data, history.Value, active.Id,
+            sources.Select(photo => photo.Id).ToHashSet(StringComparer.Ordinal), CancellationToken.None);
         history.Apply(next, "Объединить слои фото · " + OwnerTitle(active.Id));
         Changed();
         // The count includes the active layer. Merging 3 others reports 4.

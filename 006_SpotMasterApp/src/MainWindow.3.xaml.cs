@@ -303,11 +303,11 @@ public sealed partial class MainWindow
             next = "Сепарации недоступны. Откройте другую копию PDF.";
         else if (_canvasPointer is not { } pointer)
             next = "Пипетка · наведите на страницу";
-        else if (_mode != PreviewMode.Markup && _probeRenderFailed)
+        else if (_mode != PreviewMode.Source && _probeRenderFailed)
             next = "Не удалось измерить покрытие.";
-        else if (_mode != PreviewMode.Markup && _proofInk is null)
+        else if (_mode != PreviewMode.Source && _proofInk is null)
             next = "Рассчитываем покрытие…";
-        else if (InkReading.At(page, CurrentInk, pointer, _mode == PreviewMode.Markup ? null : _proofInk) is { } reading)
+        else if (InkReading.At(page, CurrentInk, pointer, _mode == PreviewMode.Source ? null : _proofInk) is { } reading)
             next = _mode == PreviewMode.Mask ? $"{reading.Selected:0} % · {CurrentInk}" : $"Всего {reading.Total:0} %   ·   CMYK {reading.Process:0} %   ·   Спеццвета {reading.Spots:0} %";
         else
             next = "Пипетка · наведите на страницу";
@@ -436,7 +436,7 @@ public sealed partial class MainWindow
         Highlight(TourMaskHighlight, step == ProductTourStep.Review && MaskView.IsEnabled);
         Highlight(TourExportHighlight, step == ProductTourStep.Export && ExportWhiteButton.IsEnabled);
     }
-    private bool RegionCanvasVisible => _tool == Tool.Region && (_mode == PreviewMode.Overlay || _mode == PreviewMode.Markup);
+    private bool RegionCanvasVisible => _tool == Tool.Region && (_mode == PreviewMode.Overlay || _mode == PreviewMode.Source);
     private bool CanEditRegion(PageMask mask, string? layer)
     {
         // A null layer means a new mask, which needs permission to add one. Otherwise the layer

@@ -33,7 +33,7 @@ public sealed partial class MainWindow
     PathGeometry HoverGeometry(CanvasPoint[][] rings)
     {
         // Even-odd fill draws inner rings as holes.
-        var geometry = new PathGeometry { FillRule = FillRule.EvenOdd };
+        var geometry = new PathGeometry { FillRule = Microsoft.UI.Xaml.Media.FillRule.EvenOdd };
         foreach (var ring in rings)
         {
             var figure = new PathFigure { StartPoint = AtZoom(ring[0]), IsClosed = true, IsFilled = true };
@@ -156,7 +156,7 @@ public sealed partial class MainWindow
                         ? draft.AddStroke(stroke, id)
                         : draft;
                 // The preview is built on the worker thread only when the mask actually changed.
-                if (!ReferenceEquals(next, draft)) MaskGeometry.Build(page.Data, next.PreviewObject(id), ct: ct);
+                if (!ReferenceEquals(next, draft)) MaskGeometry.Build(page.Data, next.PreviewObject(id), false, ct);
                 return next;
             }, ct);
             await maskTask;
@@ -241,7 +241,7 @@ public sealed partial class MainWindow
     {
         ProofSources.Visibility = _page is null ? Visibility.Collapsed : Visibility.Visible;
         SourcePlateView.Visibility = CurrentSource is null ? Visibility.Collapsed : Visibility.Visible;
-        var maskProof = !_busy && _mode is PreviewMode.Preview or PreviewMode.Hybrid;
+        var maskProof = !_busy && _mode is PreviewMode.Overlay or PreviewMode.Mask;
         ShowMasks.IsEnabled = SourcePlateView.IsEnabled = maskProof;
     }
 
@@ -266,9 +266,11 @@ public sealed partial class MainWindow
         var custom = new MenuFlyoutItem { Text = "Своё имя…" };
         custom.Click += async (_, _) =>
         {
-            var root = Content as FrameworkElement ?? InkButton;
-            var name = await Dialogs.TextAsync(root, "Другая сепарация", "Точное имя краски, например RGB.White");
-            if (!string.IsNullOrWhiteSpace(name)) SwitchInk(name.Trim());
+            var box = new TextBox { PlaceholderText = "Точное имя краски, например RGB.White" };
+            var dialog = new ContentDialog { Title = "Другая сепарация", Content = box, PrimaryButtonText = "OK",
+                CloseButtonText = "Отмена", DefaultButton = ContentDialogButton.Primary };
+            if (await ShowDialogAsync(dialog) == ContentDialogResult.Primary && !string.IsNullOrWhiteSpace(box.Text))
+                SwitchInk(box.Text.Trim());
         };
         flyout.Items.Add(custom);
         flyout.ShowAt(InkButton);
@@ -302,7 +304,7 @@ public sealed partial class MainWindow
         Refresh();
         // The current view survives only when leaving a probe session outside Stock mode;
         // otherwise Preview is shown.
-        SetView(wasProbe && _mode != PreviewMode.Stock ? _mode : PreviewMode.Preview);
+        SetView(wasProbe && _mode != PreviewMode.Stock ? _mode : PreviewMode.Overlay);
         Status.Text = $"Выбрана сепарация {name}";
     }
 
@@ -411,7 +413,7 @@ public sealed partial class MainWindow
         if (stroke.Area is { } area)
         {
             // Even-odd fill draws inner rings as holes.
-            var geometry = new PathGeometry { FillRule = FillRule.EvenOdd };
+            var geometry = new PathGeometry { FillRule = Microsoft.UI.Xaml.Media.FillRule.EvenOdd };
             foreach (var ring in area)
             {
                 var figure = new PathFigure { StartPoint = AtZoom(ring[0]), IsClosed = true, IsFilled = true };
@@ -434,7 +436,7 @@ public sealed partial class MainWindow
     void RefreshWhiteSelectionControls()
     {
         var page = History?.Value;
-        var canApply = page is not null && WhiteUnderbaseSelection.CanApply(page);
+        var canApply = page is not null && WhiteUnderbaseSelection.CanApply(page, false);
         // Earlier arms win: a plate check failure is reported before existing plates or an open
         // photo repair.
         string? reason = _page switch
@@ -442,7 +444,7 @@ public sealed partial class MainWindow
             { PlateCheckFailed: true } => "Не удалось проверить сепарации. Откройте PDF ещё раз или попробуйте другую копию.",
             { SourcePlates.Length: > 0 } => "В PDF уже есть готовая сепарация. Для новой подложки откройте исходный PDF.",
             not null when _photoRepair is not null => "Завершите правку предмета или нажмите Esc.",
-            not null when !canApply && page is not null && !WhiteUnderbaseSelection.CanApply(page, includingWhite: true) =>
+            not null when !canApply && page is not null && !WhiteUnderbaseSelection.CanApply(page, click: true) =>
                 "Достигнут лимит слоёв. Удалите ненужный слой, чтобы начать выбор.",
             _ => null
         };

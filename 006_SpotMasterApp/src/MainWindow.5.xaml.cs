@@ -133,20 +133,20 @@ public sealed partial class MainWindow : Window
         Grid.SetRowSpan(WhiteTools, compact ? 1 : 2);
     }
 
-    internal async Task OpenAsync(string path)
+    internal async Task OpenAsync(string path, bool confirmed = false)
     {
         if (!CanOpenPdf) return;
         _openingPdf = true;
         // Stored in _pageTask so the Closed handler waits for an open that is in progress.
-        try { await (_pageTask = LoadDocumentAsync(path)); }
+        try { await (_pageTask = LoadDocumentAsync(path, confirmed)); }
         finally { _openingPdf = false; }
     }
 
-    private async Task LoadDocumentAsync(string path)
+    private async Task LoadDocumentAsync(string path, bool confirmed)
     {
-        // Unsaved edits are confirmed before the busy overlay appears. Declining keeps the current
-        // document untouched.
-        if (!await ConfirmReplaceAsync()) return;
+        // Unsaved edits are confirmed before the busy overlay appears, unless the caller already
+        // did. Declining keeps the current document untouched.
+        if (!confirmed && !await ConfirmReplaceAsync()) return;
         _productTourOpenFailed = false;
         await WithBusyAsync("Читаем PDF и строим предпросмотр…", async ct =>
         {
@@ -256,7 +256,7 @@ public sealed partial class MainWindow : Window
                         missed = MaterialUnderbase.MissedEdgeMaterial(page.Data, raster, material, ct);
                         if (missed.Count > 0)
                             whole = MaskGeometry.CanvasRings(
-                                Clipper.Difference(MaskGeometry.Coverage(whole), missed, FillRule.NonZero));
+                                Clipper.Difference(MaskGeometry.Coverage(whole), missed, Clipper2Lib.FillRule.NonZero));
                     }
                     return (
                         target,
@@ -442,7 +442,7 @@ public sealed partial class MainWindow : Window
             {
                 _whiteHoverCancel = null;
                 WhiteFragmentHover.Data = _whiteHover?.Outline.Area is { } rings
-                    ? FillPath(rings)
+                    ? HoverGeometry(rings)
                     : null;
             }
             cancel.Dispose();

@@ -51,7 +51,7 @@ public sealed partial class MainWindow
         _canvasPointer = null;
         // On a page change, Stock view falls back to Overlay.
         if (_mode == PreviewMode.Stock) SetView(PreviewMode.Overlay);
-        Title = Path.GetFileName(_source!.OriginalPath) + " — SpotMaster";
+        Title = System.IO.Path.GetFileName(_source!.OriginalPath) + " — SpotMaster";
         PageNumber.Text = $"{page.Data.PageIndex + 1} / {page.Data.PageCount}";
         PdfImage.Source = bitmap;
         MaskImage.Source = null;
@@ -248,7 +248,7 @@ public sealed partial class MainWindow
         // Only one existing file with a .pdf extension (any case) is accepted, so folders and
         // multiple items are refused.
         if (items.Count != 1 || items[0] is not StorageFile
-            || !string.Equals(Path.GetExtension(items[0].Path), ".pdf",
+            || !string.Equals(System.IO.Path.GetExtension(items[0].Path), ".pdf",
                 StringComparison.OrdinalIgnoreCase) || !File.Exists(items[0].Path))
         {
             ShowError("Перетащите один PDF-файл");

@@ -63,6 +63,6 @@ public sealed partial class MainWindow:Window {
         RefreshSelectionCue();
         FitButton.Content=$"{_zoom:P0} · вписать";DrawCandidate();
         // The mask is redrawn only in mask modes and only when its needed size changes.
-        if(_mode is PreviewMode.EditMask or PreviewMode.EditGloss or PreviewMode.Lacquer){var size=MaskPreviewSize(page);if(size!=_requestedMaskSize)RedrawMask();}
+        if(_mode is PreviewMode.Overlay or PreviewMode.Mask){var size=MaskPreviewSize(page);if(size!=_requestedMaskSize)RedrawMask();}
     }
 }

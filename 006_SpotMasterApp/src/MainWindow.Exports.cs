@@ -9,7 +9,7 @@ public sealed partial class MainWindow
 {
     //  Экспорт PDF
 
-    async void ExportPdf_Click(object sender, RoutedEventArgs e)
+    async Task RunPrimaryExportAsync()
     {
         // Export is refused while another job runs, the window is closing, or a photo repair
         // session is open.
@@ -27,7 +27,7 @@ public sealed partial class MainWindow
             return;
         // This snapshot is what gets exported, and edits made while the dialog is open are not
         // re-read.
-        MaskHistory.State state = history.Value;
+        PageMask state = history.Value;
         if (!CanExportNewInk || !state.ForPrint().HasInk)
             return;
         var selected = _objectRows.Where(row => row.InPrint).Select(row => row.Title).ToArray();
@@ -101,8 +101,7 @@ public sealed partial class MainWindow
             DefaultButton = ContentDialogButton.Primary
         };
         if (_productTourActive)
-            dialog.Opened += (opened, _) => ProductTour.Attach(
-                Root.XamlRoot, ProductTourStep.ExportChoice, opened.ProductStepOptions());
+            dialog.Opened += (_, _) => FinishProductTour("completed");
         // The window may have closed, started a job, or changed source or page while the dialog
         // was open, and any of these drops the export.
         if (await dialog.ShowAsync() != ContentDialogResult.Primary
@@ -149,5 +148,20 @@ public sealed partial class MainWindow
         });
         // The task is stored before awaiting so other code can observe the running page job.
         await _pageTask;
+    }
+
+    // Writes the ink plate into the exported PDF and reports it in the status line.
+    void SaveInkPdf(VelvaZa.PdfCore.Documents.PdfSourceSession source, PagePreview page, PageMask state, string output,
+        int? previewRgb, CancellationToken ct, bool replace)
+    {
+        string inkName = CurrentInk;
+        WhitePdfExport.Save(source, page.Data, state, output, ct, inkName, previewRgb, replace);
+        DispatcherQueue.TryEnqueue(() =>
+        {
+            // The export may finish after the window has closed; the status bar is then left alone.
+            if (_closed) return;
+            Status.Text = inkName + " экспортирован · " + Path.GetFileName(output);
+            ToolTipService.SetToolTip(Status, output);
+        });
     }
 }

@@ -374,6 +374,7 @@ public sealed partial class MainWindow
         Changed();
     }
 
+#if SPOTMASTER_FOREIGN_CODE // background clean-up over photo analysis members that exist nowhere; the menu item runs RemoveSmallDefects
     private async void CleanPhotoLayerClick(object sender, RoutedEventArgs e)
     {
         if (_busy || _page is not { Data.Images: { Length: > 0 } images } ||
@@ -418,6 +419,7 @@ public sealed partial class MainWindow
             RefreshPhotoControls();
         }
     }
+#endif
 
     private bool PickingContour => _contourPick != ContourPick.None;
 

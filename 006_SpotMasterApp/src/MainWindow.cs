@@ -550,7 +550,7 @@ namespace SpotMaster.App
                 && _canvasPointer is { } point && _page is not null && History is not null
                 && point.X >= 0 && point.Y >= 0
                 && point.X <= _page.Data.WidthPt && point.Y <= _page.Data.HeightPt
-                && (_tool == Tool.Objects && _objectGesture is not { IsMoveGesture: true } &&
+                && (_tool == Tool.Objects && _objectGesture is not { Dragged: true } &&
                        _lastPointer == point && HoveredObject is not null && CanApplyObjectAtPointer(History.Value)
                     || (_tool == Tool.Photo && CanStartPhotoAt(_page, History.Value, point))
                     || (_tool == Tool.Region && _regionGesture is null && _regionHover is not null));

@@ -32,7 +32,7 @@ public sealed partial class MainWindow : Window
         // null array gives false.
         bool approximateAppearance = !tip.AppearanceComplete && _page?.SourcePlates?.Length == 0;
         // A single mask candidate with fully known appearance needs no hint.
-        if (_objectTarget == ObjectTarget.Mask && _candidates.Length == 1 && !approximateAppearance)
+        if (_objectTarget == ObjectTarget.Group && _candidates.Length == 1 && !approximateAppearance)
         {
             CandidateText.Visibility = Visibility.Collapsed;
             return;
@@ -369,7 +369,7 @@ public sealed partial class MainWindow : Window
     void RefreshToolInspector()
     {
         ToolSettingsButton.IsEnabled = !_busy && _page is not null &&
-            _tool is not (Tool.SelectMaskColor or Tool.Material);
+            _tool is not (Tool.SelectiveWhite or Tool.Material);
     }
 
     void BeginMaterialClick(object sender, RoutedEventArgs e)

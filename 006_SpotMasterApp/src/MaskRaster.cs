@@ -189,7 +189,7 @@ internal static class MaskRaster
         // Opaque black means zero coverage; ColorizeCoverage later turns its alpha to 0.
         graphics.Clear(Color.Black);
         graphics.CompositingMode = CompositingMode.SourceOver;
-        foreach (MaskBand band in MaskGeometry.Build(page, mask))
+        foreach (MaskBand band in MaskGeometry.Build(page, mask, strict: false))
         {
             // Tint 0.5 gives shade 128, because Math.Round rounds 127.5 to the even value.
             int shade = (int)Math.Round(band.Tint * 255);

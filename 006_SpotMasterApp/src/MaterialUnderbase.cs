@@ -157,8 +157,8 @@ internal static class MaterialUnderbase
 		// count against it.
 		if (before.Material is { } previous) next = next.RemoveObject(previous.LayerId);
 		if (!next.CanAddManualMask) throw new InvalidDataException("Достигнут предел слоёв маски.");
-		next = next.AddManualMask(out var id, areaErase: false);
-		next = next.AddStroke(MaskStroke.FromArea(coverage.White, brush: false), id)
+		next = next.AddManualMask(out var id);
+		next = next.AddStroke(MaskStroke.FromArea(coverage.White, erase: false), id)
 			.SetLayerOptions(id, new(LayerName, false))
 			.UseUnderbaseLayer(id, before.AutomaticUnderbaseId)
 			.UseUnderbaseLayer(id, before.SelectiveUnderbaseId);
@@ -229,7 +229,7 @@ internal static class MaterialUnderbase
 			? MaskGeometry.ProtectPhotoEdits(strokes[1..], true, ct, default) : [];
 		var editable = Clipper.Difference(pending, protect, FillRule.NonZero);
 		var stroke = MaskGeometry.CreateRegionEdit(page, mask, material.LayerId,
-			editable, clear: true, ct, soft: true);
+			editable, erase: true, ct, storeDelta: true);
 		// ClearCmyk grows by all of pending, including protected parts, even when no stroke is
 		// made.
 		return (stroke is null ? mask : mask.AddStroke(stroke, material.LayerId))
@@ -247,7 +247,7 @@ internal static class MaterialUnderbase
 		// them all.
 		var extra = Clipper.Difference(found, clear, FillRule.NonZero);
 		var stroke = MaskGeometry.CreateRegionEdit(page, before, material.LayerId,
-			found, clear: !printWhite, ct, soft: true);
+			found, erase: !printWhite, ct, storeDelta: true);
 		var next = before
 			.UseUnderbaseLayer(material.LayerId, before.AutomaticUnderbaseId)
 			.UseUnderbaseLayer(material.LayerId, before.SelectiveUnderbaseId);

@@ -37,7 +37,7 @@ internal sealed record PagePreview(
     internal static async Task<PagePreview> LoadAsync(
         PdfSourceSession source, int index, CancellationToken ct)
     {
-        byte[] raw = PageAnalysis.Serialize(source.InputPath, index, ct);
+        string raw = PageAnalysis.Serialize(source.InputPath, index, ct);
         PageData data = JsonSerializer.Deserialize<PageData>(raw, Json)
             ?? throw new InvalidDataException("Пустой результат анализа страницы.");
         // The analysis must describe the same file revision as the session, or the preview would
@@ -169,7 +169,7 @@ internal sealed record PagePreview(
                 && WhitePdfExport.IsValidInkName(p.Name)))
             {
                 using var document = QpdfVectorDocument.Open(
-                    path, ct, skipPageTree: true);
+                    path, ct);
                 for (int i = 0; i < spots.Length; i++)
                 {
                     var plate = spots[i];

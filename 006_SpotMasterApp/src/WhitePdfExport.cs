@@ -104,7 +104,7 @@ internal static class WhitePdfExport
         var clear = print.Material is { } material
             ? MaskGeometry.Coverage(material.ClearCmyk)
             : new Paths64();
-        var bands = MaskGeometry.Build(page, print, forPrint: true, ct);
+        var bands = MaskGeometry.Build(page, print, strict: true, ct);
         if (bands.Count == 0) throw new InvalidDataException(mask.Edge.OffsetMm < 0 ? "После поджатия маска пуста. Проверьте сдвиг края." : "Маска текущей страницы пуста.");
         var (content, tints) = BuildContour(bands, clear, coords, ct);
         // The work file sits in the target's directory, so the final move stays within one

@@ -7,6 +7,7 @@ namespace SpotMaster.App;
 internal static class WhiteUnderbase
 {
     internal const string LayerName = "Автоматическая подложка";
+#if SPOTMASTER_FOREIGN_CODE // unreferenced; calls StockWhiteRaster.Calculate with arguments of another version
     internal static MaskStroke? Generate(PageData page, System.Drawing.Bitmap raster,
         UnderbaseSettings settings, CancellationToken ct)
     {
@@ -15,6 +16,7 @@ internal static class WhiteUnderbase
         // An empty white area yields null, so no stroke is added.
         return material.White.Length == 0 ? null : MaskStroke.FromArea(material.White);
     }
+#endif
 
     internal static CanvasPoint[][] Trace(PageData page, float[] samples, int width, int height,
         int left, int top, int pageWidth, int pageHeight, CancellationToken ct, int vertexLimit = 100_000)

@@ -24,7 +24,7 @@ internal sealed class WhiteUnderbaseSelection
         var pickedPath = new Path64(outline.Select(point => MaskGeometry.Point(point.X, point.Y)));
         // The even-odd union turns a self-crossing freehand outline into simple areas. A
         // degenerate outline gives none.
-        var picked = ClipperMath.Union((Paths64)[pickedPath], FillRule.EvenOdd);
+        var picked = ClipperMath.Union(new Paths64 { pickedPath }, FillRule.EvenOdd);
         var pieces = new Paths64();
         if (picked.Count == 0) return pieces;
         var bounds = ClipperMath.GetBounds(picked);
@@ -79,7 +79,7 @@ internal sealed class WhiteUnderbaseSelection
             mask = mask.UseUnderbaseLayer(editable, before.AutomaticUnderbaseId)
                        .UseUnderbaseLayer(editable, before.Material?.LayerId);
 
-        MaskGeometry.Build(page, mask.ForPrint(), requireWhite: false, ct);
+        MaskGeometry.Build(page, mask.ForPrint(), strict: false, ct);
         return (mask, editable);
     }
 
