@@ -198,8 +198,7 @@ internal sealed record PagePreview(
         string path, int index, string output, double dpi, string[] options, CancellationToken ct)
     {
         ct.ThrowIfCancellationRequested();
-        ProcessStartInfo start = new(Path.Combine(
-            AppContext.BaseDirectory, "engines", "mupdf", "mutool.exe"))
+        ProcessStartInfo start = new(MutoolLocator.Find() ?? MutoolLocator.BundledPath())
         {
             UseShellExecute = false,
             CreateNoWindow = true,

@@ -460,8 +460,9 @@ internal static class WhitePdfExport
 
     private static void RunJob<T>(T specification)
     {
-        // The library is loaded and freed on every job.
-        string module = Path.Combine(AppContext.BaseDirectory, "engines", "qpdf", "qpdf30.dll");
+        // The library is the one VelvaZa.PdfCore.Qpdf resolves; it is loaded and freed on every job.
+        VelvaZa.DieCut.Pdf.DieCutQpdfLibrary.TryGetVersion();
+        string module = VelvaZa.DieCut.Pdf.DieCutQpdfLibrary.LoadedFrom ?? throw new DllNotFoundException("qpdf");
         nint handle = NativeLibrary.Load(module);
         try
         {
