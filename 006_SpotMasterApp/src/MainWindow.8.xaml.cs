@@ -258,6 +258,7 @@ public sealed partial class MainWindow : Window
     private void InitializeComponent()
     {
         Content = Root;
+        BuildLayout();
         Root.AllowDrop = true;
         Root.SizeChanged += EditorSizeChanged;
         Root.PreviewKeyDown += EditorKeyDown;
