@@ -225,3 +225,42 @@ public class AnalysisAndPrintingTests
         Assert.Equal(1, VelvaZa.Core.Printing.PrintLayout.PointsPerUnit(VelvaZa.Core.Printing.PrintUnits.Points));
     }
 }
+
+public class AnalysisResultTests
+{
+    [Fact]
+    public void PageSummaryDiffFindsTheOddPages()
+    {
+        PageSummary A4(int n, int rotation = 0) => new() { PageNumber = n, MediaWidthMm = 210, MediaHeightMm = 297, HasTrimBox = true, Rotation = rotation };
+        var pages = new[] { A4(1), A4(2), new PageSummary { PageNumber = 3, MediaWidthMm = 148, MediaHeightMm = 210, HasTrimBox = true }, A4(4, 90) };
+        var deviations = PageSummaryDiff.Compute(pages);
+        var size = Assert.Single(deviations, d => d.Kind == PageDeviationKind.Size);
+        Assert.Equal([3], size.Pages);
+        Assert.Contains("отличается от основного", size.TitleRu);
+        Assert.Equal([4], Assert.Single(deviations, d => d.Kind == PageDeviationKind.Rotation).Pages);
+        Assert.Empty(PageSummaryDiff.Compute([A4(1), A4(2)]));
+    }
+
+    [Fact]
+    public void PageFindingsForBoxCoverage()
+    {
+        var all = PageFindings.Coverage("TrimBox", [1, 2, 3], 3, FindingTone.Warn);
+        Assert.Equal((FindingTone.Ok, "TrimBox есть на всех 3 страницах"), (all.Tone, all.TextRu));
+        var some = PageFindings.Coverage("TrimBox", [1, 2, 4, 2], 5, FindingTone.Warn);
+        Assert.Equal(FindingTone.Warn, some.Tone);
+        Assert.Equal([3, 5], Assert.Single(some.Groups).Pages);
+        Assert.Empty(PageFindings.Coverage("BleedBox", [], 2, FindingTone.Info).Groups);
+    }
+
+    [Fact]
+    public void PlacementGeometryOfAnImage()
+    {
+        // A 100 x 50 image placed at (10, 20), then seen through the page and a clip.
+        var placed = PlacementGeometry.UnitSquare(new PdfMatrix(100, 0, 0, 50, 10, 20));
+        Assert.Equal(new PlacementBox(10, 20, 110, 70), placed);
+        var (visible, clipped) = PlacementGeometry.Visible(placed, new PlacementBox(0, 0, 60, 100), new PlacementBox(0, 0, 200, 200));
+        Assert.True(clipped);
+        Assert.Equal(50, visible.Width);
+        Assert.True(PlacementGeometry.Map(new PdfBounds(0, 0, 0, 0), PdfMatrix.Identity).Width == 0);
+    }
+}
