@@ -140,3 +140,70 @@ public sealed class QpdfTests : IDisposable
         Assert.Throws<VelvaZa.PdfCore.Editing.PdfEditRejectedException>(() => QpdfStrokeWidthEditor.Apply(_pdf, output, stroke.CreateStrokeWidthEdit("Spot1", 1)));
     }
 }
+
+public sealed class ContentWalkTests : IDisposable
+{
+    readonly string _dir = Directory.CreateTempSubdirectory("velvaza-walk-").FullName;
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    VectorAnalysis Analyse(string content, string resources = "<< >>", VectorAnalysisLimits? limits = null)
+    {
+        var pdf = TestPdf.Write(System.IO.Path.Combine(_dir, Guid.NewGuid().ToString("N") + ".pdf"),
+            "<< /Type /Catalog /Pages 2 0 R >>",
+            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            $"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 100 100] /CropBox [0 0 100 100] /Resources {resources} /Contents 4 0 R >>",
+            TestPdf.Stream("", content));
+        using var document = QpdfVectorDocument.Open(pdf);
+        return document.AnalyzePage(0);
+    }
+
+    [Fact]
+    public void ClipsDashesAndGraphicsState()
+    {
+        var analysis = Analyse("q 0 0 50 50 re W n [3 1] 0.5 d 2 0 0 2 0 0 cm 0 0 1 rg 1 1 m 10 1 l 10 10 l h B* Q 5 5 m 20 5 20 20 5 20 c f");
+        Assert.Equal(2, analysis.Paths.Count);
+        var clipped = analysis.Paths[0];
+        Assert.Equal(FillRule.EvenOdd, clipped.FillRule);
+        Assert.True(clipped.Stroke);
+        Assert.Equal(["PageCropBox", "Path"], clipped.Clips.Select(c => c.Kind));
+        Assert.Equal([3.0, 1.0], clipped.StrokeStyle.Dash);
+        Assert.Equal(0.5, clipped.StrokeStyle.DashPhase);
+        Assert.Equal(new PdfMatrix(2, 0, 0, 2, 0, 0), clipped.PaintMatrix);
+        Assert.Equal("DeviceRGB", clipped.FillPaint!.Space);
+        // Q restored the state: no clip, identity matrix, black; the curve stays one cubic segment.
+        var after = analysis.Paths[1];
+        Assert.Equal(["PageCropBox"], after.Clips.Select(c => c.Kind));
+        Assert.Equal(PdfMatrix.Identity, after.PaintMatrix);
+        Assert.Equal([PathVerb.Move, PathVerb.Cubic], after.Segments.Select(s => s.Verb));
+        Assert.True(analysis.IsComplete, string.Join(", ", analysis.Issues.Select(i => i.Code)));
+    }
+
+    [Fact]
+    public void OutOfScopeContentIsReported()
+    {
+        const string content = "BT /F1 12 Tf 7 Tr (x) Tj ET /Sh0 sh /OC /L1 BDC EMC BX 1 zz EX 2 yy 0.5 0.5 sc 10 10 m 20 20 l S";
+        var analysis = Analyse(content,
+            "<< /Font << /F1 << /Type /Font /Subtype /Type1 /BaseFont /Helvetica >> >> >>");
+        var codes = analysis.Issues.Select(i => i.Code).ToHashSet();
+        Assert.Superset(new HashSet<string> { "text", "text-clip", "shading", "marked-content", "compatibility-operator", "content-syntax", "color-operands" }, codes);
+        // Every issue is bound to its operator's offset in the decoded stream.
+        var shading = analysis.Issues.First(i => i.Code == "shading").Source!;
+        Assert.Equal(content.IndexOf(" sh ", StringComparison.Ordinal) + 1, shading.OperatorOffset);
+        // Text clipping leaves the clip incomplete for what follows.
+        Assert.False(Assert.Single(analysis.Paths).ClipComplete);
+    }
+
+    [Fact]
+    public void TheOperatorBudgetStopsTheWalk()
+    {
+        var content = string.Concat(Enumerable.Repeat("0 0 m 1 1 l S ", 50));
+        var pdf = TestPdf.Write(System.IO.Path.Combine(_dir, "many.pdf"),
+            "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 100 100] /CropBox [0 0 100 100] /Contents 4 0 R >>", TestPdf.Stream("", content));
+        using var document = QpdfVectorDocument.Open(pdf);
+        var limited = document.QueryImages(0, new PdfImageQuery(MaxOperators: 10));
+        Assert.Contains(limited.Issues, i => i.Code == "operator-limit");
+        Assert.False(limited.QueryComplete);
+        Assert.Equal(50, document.AnalyzePage(0).Paths.Count);
+    }
+}
