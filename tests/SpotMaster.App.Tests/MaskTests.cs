@@ -84,4 +84,28 @@ public class MaskTests
         Assert.False(history.CanRedo);
         Assert.Equal(["Ластик"], history.Steps.Skip(1).Select(s => s.Label));
     }
+
+    [Fact]
+    public void ContoursOfAMaskFieldWithAHole()
+    {
+        // A 10 x 10 px square (pixels 5..14) with a 4 x 4 px hole (pixels 8..11), on a 20 x 20 field.
+        var field = new float[20 * 20];
+        for (int y = 0; y < 20; y++)
+            for (int x = 0; x < 20; x++)
+                field[y * 20 + x] = x is >= 5 and <= 14 && y is >= 5 and <= 14 && !(x is >= 8 and <= 11 && y is >= 8 and <= 11) ? 1 : -1;
+        var rings = MaskContours.Trace(field, 20, 20, default);
+        Assert.Equal(2, rings.Count);
+        // Points are thousandths of a pixel; the outline runs midway between inside and outside
+        // pixel centres, and the hole winds the other way.
+        var areas = rings.Select(r => Clipper2Lib.Clipper.Area(r) / 1e6).OrderBy(Math.Abs).ToArray();
+        Assert.Equal(16, Math.Abs(areas[0]), 0);
+        Assert.Equal(100, Math.Abs(areas[1]), 0);
+        Assert.True(Math.Sign(areas[0]) != Math.Sign(areas[1]));
+        Assert.Equal(100 - 16, Clipper2Lib.Clipper.Area(Clipper2Lib.Clipper.Union(rings, Clipper2Lib.FillRule.NonZero)) / 1e6, 0);
+        // Sub-pixel: from 1 at x 1.5 to -3 at x 2.5 the field crosses zero a quarter of the way, at 1.75.
+        var ramp = new float[] { 1, 1, -3, -3 };
+        var edge = Assert.Single(MaskContours.Trace(ramp, 4, 1, default));
+        Assert.Equal(1750, edge.Max(p => p.X));
+        Assert.Empty(MaskContours.Trace(new float[16], 4, 4, default));
+    }
 }

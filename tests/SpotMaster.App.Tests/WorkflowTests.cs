@@ -66,6 +66,13 @@ public sealed class WorkflowTests : IAsyncLifetime
         Assert.True(mask.IsInPrint(layer!));
         var white = Area(MaskGeometry.Build(_page.Data, mask.ForPrint(), false));
         Assert.True(white > 100, "white under the artwork: " + white);
+        // Material letters: the shapes in the sampled material colour clear CMYK and carry no white.
+        int color = MaterialUnderbase.Sample(_page.Data, raster, Inside);
+        var letters = MaterialUnderbase.FindLetters(_page.Data, raster, color, new PhotoBox(new(0, 0), new(120, 100)), default);
+        Assert.NotEmpty(letters);
+        var lettered = MaterialUnderbase.ApplyLetters(_page.Data, mask, letters, printWhite: false, default);
+        Assert.NotSame(mask, lettered);
+        Assert.NotEmpty(lettered.Material!.ClearCmyk!);
         // Selective white: one picked piece becomes its own layer.
         var piece = MaskGeometry.Coverage([[new(20, 50), new(40, 50), new(40, 70), new(20, 70)]]);
         var (selected, selectedLayer) = WhiteUnderbaseSelection.Apply(_page.Data, PageMask.Empty, piece, false, default);
