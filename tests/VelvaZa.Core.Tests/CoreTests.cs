@@ -264,3 +264,47 @@ public class AnalysisResultTests
         Assert.True(PlacementGeometry.Map(new PdfBounds(0, 0, 0, 0), PdfMatrix.Identity).Width == 0);
     }
 }
+
+public sealed class KernelStateTests : IDisposable
+{
+    readonly string _dir = Directory.CreateTempSubdirectory("velvaza-kernel-").FullName;
+    public void Dispose() { KernelEffectiveOptions.Reset(); Directory.Delete(_dir, true); }
+
+    [Fact]
+    public void JobStoreTrustEffectiveOptionsAndProvenanceKeys()
+    {
+        // The job store holds its session; an abandoned one is cleaned, the live one is not.
+        using (var store = KernelJobStore.Create(_dir))
+        {
+            var abandoned = Directory.CreateDirectory(Path.Combine(_dir, Guid.NewGuid().ToString("N"))).FullName;
+            Directory.SetLastWriteTimeUtc(abandoned, DateTime.UtcNow.AddDays(-3));
+            var removed = KernelJobStore.CleanAbandoned(_dir, keepSessionId: store.SessionId, nowUtc: DateTime.UtcNow);
+            Assert.True(Directory.Exists(store.Directory));
+            Assert.DoesNotContain(store.Directory, removed);
+        }
+
+        // Trust: recovered outranks unknown; only untrusted documents warn.
+        Assert.True(KernelTrustLedger.Rank("recovered") > KernelTrustLedger.Rank("unknown"));
+        Assert.Equal(WarningLevel.Warning, KernelTrustLedger.Warning("recovered")!.Level);
+        Assert.Null(KernelTrustLedger.Warning("trusted"));
+
+        // Effective options are learned per fingerprint, operation and request; fingerprints ignore case.
+        KernelEffectiveOptions.StorePath = Path.Combine(_dir, "effective.json");
+        KernelEffectiveOptions.Reset();
+        var binding = new KernelResultBinding(new string('A', 64), "fp", "page-facts-v1", 2, "guardedPath", "{\"x\":1}", [1]);
+        KernelEffectiveOptions.Learn("FP", "page-facts-v1", "{}", binding);
+        Assert.True(KernelEffectiveOptions.TryGet("fp", "page-facts-v1", "{}", out var entry));
+        Assert.Equal(("{\"x\":1}", 2), (entry.Options, entry.ResultContractVersion));
+        Assert.False(KernelEffectiveOptions.TryGet("fp", "page-facts-v1", "{\"other\":1}", out _));
+
+        // Provenance keys: request order does not matter, any field does.
+        KernelOperationProvenance A(string op) => new(op, 2, "{}", "1-2", "guardedPath");
+        var one = new KernelCacheExpectation("Worker", "FP", null, [A("fonts-v1"), A("page-facts-v1")], 3);
+        var two = new KernelCacheExpectation("Worker", "fp", "", [A("page-facts-v1"), A("fonts-v1")], 3);
+        var sha = new string('b', 64);
+        Assert.Equal(one.Key(sha), two.Key(sha.ToUpperInvariant()));
+        Assert.NotEqual(one.Key(sha), (one with { PolicyVersion = 4 }).Key(sha));
+        Assert.True(two.Matches(one.Provenance(sha)));
+        Assert.False((one with { Mode = "InProcess" }).Matches(one.Provenance(sha)));
+    }
+}
