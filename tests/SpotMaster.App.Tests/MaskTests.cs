@@ -27,6 +27,9 @@ public class MaskTests
         Assert.False(removed.HasLayerVector(layer, "obj-2"));
         Assert.Equal(50 * 50, Area(MaskGeometry.Build(Page, removed, false)), 0);
         Assert.Same(removed, removed.SetLayerVectors(layer, [Bar], include: false));
+        // Solo shows one layer only.
+        var two = removed.AddManualMask(out var other).SetLayerVectors(other, [Bar], include: true);
+        Assert.Equal(90 * 10, Area(MaskGeometry.Build(Page, two.PreviewObject(other), false)), 0);
         var cutout = removed.SetVectorExclusion("obj-1", true);
         Assert.Contains("obj-1", cutout.Excluded);
         Assert.Same(cutout, cutout.SetVectorExclusion("obj-1", true));

@@ -51,6 +51,12 @@ public sealed class WorkflowTests : IAsyncLifetime
         var limited = picker.Pick(picker.PixelAt(Inside), 20, new PhotoBox(new(20, 45), new(60, 80)), default)!;
         double pixel = 200.0 / raster.Width;
         Assert.True(limited.Outline!.Area!.SelectMany(r => r).All(p => p.X >= 20 - pixel && p.X <= 60 + pixel));
+        // Replace: inside the limit box the layer becomes the picked region, whatever it held there.
+        var box = new PhotoBox(new(20, 45), new(60, 80));
+        var held = mask.AddStroke(stroke, layer);
+        Assert.Same(held, MaskGeometry.ReplaceInsidePhotoBox(_page.Data, held, layer, box, limited.Outline.Area!, default));
+        var replaced = MaskGeometry.ReplaceInsidePhotoBox(_page.Data, mask, layer, box, limited.Outline.Area!, default);
+        Assert.Equal(40 * 35, Area(MaskGeometry.Build(_page.Data, replaced, false)), tolerance: 40);
         var everything = picker.Pick(picker.PixelAt(Inside), 255, null, default)!;
         Assert.True(MaskGeometry.Coverage(everything.Outline!.Area!).Sum(Clipper2Lib.Clipper.Area) > MaskGeometry.Coverage(match.Outline.Area!).Sum(Clipper2Lib.Clipper.Area));
     }
