@@ -9,7 +9,8 @@ using VelvaZa.PdfCore.Tests;
 
 namespace SpotMaster.App.Tests;
 
-/// <summary>The app's jobs on a 200 x 100 pt page: a magenta CMYK rectangle and a spot stroke on white paper.</summary>
+/// <summary>The app's jobs on a 200 x 100 pt page: a magenta CMYK rectangle and a spot stroke on a kraft-coloured
+/// material (the page background).</summary>
 public sealed class WorkflowTests : IAsyncLifetime
 {
     readonly string _dir = Directory.CreateTempSubdirectory("spotmaster-flow-").FullName;
@@ -24,7 +25,7 @@ public sealed class WorkflowTests : IAsyncLifetime
             "<< /Type /Catalog /Pages 2 0 R >>",
             "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
             "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /ColorSpace << /CS0 [/Separation /Gold /DeviceCMYK 5 0 R] >> >> /Contents 4 0 R >>",
-            TestPdf.Stream("", "0 1 0 0 k 10 10 100 50 re f /CS0 CS 1 SCN 4 w 130 50 m 190 50 l S"),
+            TestPdf.Stream("", "0 0.25 0.5 0.45 k 0 0 200 100 re f 0 1 0 0 k 10 10 100 50 re f /CS0 CS 1 SCN 4 w 130 50 m 190 50 l S"),
             "<< /FunctionType 2 /Domain [0 1] /C0 [0 0 0 0] /C1 [0 0.2 1 0] /N 1 >>");
         _source = await PdfSourceSession.CaptureAsync(pdf);
         _page = await PagePreview.LoadAsync(_source, 0, default);
@@ -71,7 +72,9 @@ public sealed class WorkflowTests : IAsyncLifetime
         Assert.NotNull(mask.Material);
         Assert.True(mask.IsInPrint(layer!));
         var white = Area(MaskGeometry.Build(_page.Data, mask.ForPrint(), false));
-        Assert.True(white > 100, "white under the artwork: " + white);
+        // White goes under the artwork, not under the bare material: the rectangle and the stroke,
+        // less the choke.
+        Assert.InRange(white, 100 * 50 * 0.9, (100 * 50 + 60 * 4) * 1.05);
         // Material letters: the shapes in the sampled material colour clear CMYK and carry no white.
         int color = MaterialUnderbase.Sample(_page.Data, raster, Inside);
         var letters = MaterialUnderbase.FindLetters(_page.Data, raster, color, new PhotoBox(new(0, 0), new(120, 100)), default);
