@@ -61,12 +61,19 @@ public sealed class ColorTests : IDisposable
         var tracer = new MuPdfCliObjectTracer();
         var page = await tracer.TracePageAsync(_pdf, 1);
         Assert.Contains(page.Objects, o => o.Kind == PaintKind.Fill);
-        Assert.Contains(page.Objects, o => o.Kind == PaintKind.Stroke);
-        Assert.Contains(page.Objects, o => o.Kind == PaintKind.Image);
+        Assert.Contains(page.Objects, o => o.Kind == PaintKind.Stroke && o.ColorSpace.Family == ColorFamily.Spot);
+        Assert.Contains(page.Objects, o => o.Kind == PaintKind.Image && o.ColorSpace.Family == ColorFamily.CMYK);
         var pages = await tracer.TraceDocumentAsync(_pdf, "1,2");
         Assert.Equal([1, 2], pages.Select(p => p.Page));
         var media = await tracer.TracePageAsync(_pdf, 2, "MediaBox");
         Assert.Single(media.Objects);
+        var text = TestPdf.Write(Path.Combine(_dir, "text.pdf"), "<< /Type /Catalog /Pages 2 0 R >>",
+            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Resources << /Font << /F1 << /Type /Font /Subtype /Type1 /BaseFont /Helvetica >> >> >> /Contents 4 0 R >>",
+            TestPdf.Stream("", "0 0 0 1 k BT /F1 24 Tf 10 40 Td (Hi) Tj ET"));
+        var glyphs = Assert.Single((await tracer.TracePageAsync(text, 1)).Objects);
+        Assert.Equal(PaintKind.Text, glyphs.Kind);
+        Assert.Equal(ColorFamily.CMYK, glyphs.ColorSpace.Family);
     }
 
     [Fact]
