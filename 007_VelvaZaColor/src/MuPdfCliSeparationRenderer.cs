@@ -94,7 +94,7 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
             warnings.AddRange(stderr.Split('\n').Select(l => l.Trim()).Where(l => !IsNoise(l)).Distinct().Take(10).Select(l => "mupdf: " + l));
             var raw = PsdReader.Read(temporary, Budget);
             var passport = SeparationPassport.Cli(snapshot, fileHash, pageNumber, EngineId, raw,
-                FileHasher.HashFile(ResolvedMutool()), oi, warnings);
+                FileHasher.HashFile(MutoolPath), oi, warnings);
             cache.Commit(key, temporary, new SeparationCache.Meta
             {
                 RenderMs = clock.Elapsed.TotalMilliseconds, Page = pageNumber, Engine = EngineId,
@@ -112,11 +112,6 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
         Warnings = [.. warnings], OutputProfileDescription = raw.OutputProfileDescription, OutputProfileIcc = raw.OutputProfileIcc,
         OutputOrigin = raw.OutputOrigin, Passport = passport, RenderTime = elapsed, FromCache = fromCache,
     };
-
-    // A bare name is looked up on PATH, so the binary hashed is the one that runs.
-    string ResolvedMutool() => Path.IsPathRooted(MutoolPath) ? MutoolPath
-        : (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator)
-            .Select(d => Path.Combine(d, MutoolPath)).FirstOrDefault(File.Exists) ?? MutoolPath;
 
     async Task<string> RunAsync(IEnumerable<string> arguments, CancellationToken ct, bool errors = false)
     {
