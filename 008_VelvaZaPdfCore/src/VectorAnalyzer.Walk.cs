@@ -59,13 +59,13 @@ public sealed partial class VectorAnalyzer{sealed partial class Session{
     case "W":pendingClip=FillRule.NonZero;break;
     case "W*":pendingClip=FillRule.EvenOdd;break;
     case "S":Paint(FillRule.None,true,at);break;
-    case "s":Add(PathVerb.Close);Paint(FillRule.None,true,at);break;
+    case "s":if(current!=null)Add(PathVerb.Close);Paint(FillRule.None,true,at);break;
     case "f":case "F":Paint(FillRule.NonZero,false,at);break;
     case "f*":Paint(FillRule.EvenOdd,false,at);break;
     case "B":Paint(FillRule.NonZero,true,at);break;
     case "B*":Paint(FillRule.EvenOdd,true,at);break;
-    case "b":Add(PathVerb.Close);Paint(FillRule.NonZero,true,at);break;
-    case "b*":Add(PathVerb.Close);Paint(FillRule.EvenOdd,true,at);break;
+    case "b":if(current!=null)Add(PathVerb.Close);Paint(FillRule.NonZero,true,at);break;
+    case "b*":if(current!=null)Add(PathVerb.Close);Paint(FillRule.EvenOdd,true,at);break;
     case "n":Paint(FillRule.None,false,at);break;
     case "CS":Count(1);st=st with{Stroke=Space(Name(0),at)};break;
     case "cs":Count(1);st=st with{Fill=Space(Name(0),at)};break;

@@ -179,6 +179,15 @@ public sealed class ContentWalkTests : IDisposable
     }
 
     [Fact]
+    public void CloseAndPaintWithNoCurrentPathPaintsNothing()
+    {
+        var analysis = Analyse("/CS0 CS 1 SCN s b b* 10 10 m 20 20 l s",
+            "<< /ColorSpace << /CS0 [/Separation /White /DeviceCMYK << /FunctionType 2 /Domain [0 1] /C0 [0 0 0 0] /C1 [0 0 0 1] /N 1 >>] >> >>");
+        var stroke = Assert.Single(analysis.Paths);
+        Assert.Equal([PathVerb.Move, PathVerb.Line, PathVerb.Close], stroke.Segments.Select(s => s.Verb));
+    }
+
+    [Fact]
     public void OutOfScopeContentIsReported()
     {
         const string content = "BT /F1 12 Tf 7 Tr (x) Tj ET /Sh0 sh /OC /L1 BDC EMC BX 1 zz EX 2 yy 0.5 0.5 sc 10 10 m 20 20 l S";
