@@ -62,7 +62,7 @@ public sealed partial class MainWindow:Window {
         DrawRegionLimit();DrawMaterialBox();RefreshBrushTip();
         RefreshSelectionCue();
         FitButton.Content=$"{_zoom:P0} · вписать";DrawCandidate();
-        // The mask is redrawn only in mask modes and only when its needed size changes.
-        if(_mode is PreviewMode.Overlay or PreviewMode.Mask){var size=MaskPreviewSize(page);if(size!=_requestedMaskSize)RedrawMask();}
+        // The mask is redrawn in every view that shows it, and only when its needed size changes.
+        if(_mode is not PreviewMode.Source){var size=MaskPreviewSize(page);if(size!=_requestedMaskSize)RedrawMask();}
     }
 }

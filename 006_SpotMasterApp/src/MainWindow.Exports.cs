@@ -139,13 +139,9 @@ public sealed partial class MainWindow
             return;
         // Whether the file already exists is read before the busy job starts.
         bool replace = File.Exists(output);
-        _pageTask = WithBusyAsync($"Добавляем и проверяем пластину {inkName}…", async token =>
-        {
-            // Yields first so the synchronous save runs as a continuation, not inside the call
-            // that starts the task.
-            await Task.Yield();
-            SaveInkPdf(source, page, state, output, previewRgb, token, replace);
-        });
+        // The synchronous save runs on the thread pool, so the window keeps answering.
+        _pageTask = WithBusyAsync($"Добавляем и проверяем пластину {inkName}…", token =>
+            Task.Run(() => SaveInkPdf(source, page, state, output, previewRgb, token, replace), token));
         // The task is stored before awaiting so other code can observe the running page job.
         await _pageTask;
     }

@@ -58,7 +58,7 @@ internal sealed class WhiteUnderbaseSelection
         var mask = before;
         if (createsTarget)
         {
-            mask = mask.AddManualMask(out editable);
+            mask = mask.AddManualMask(out editable, selectiveUnderbase: true);
             mask = mask.SetLayerOptions(editable, new MaskLayerOptions(LayerName));
         }
 

@@ -82,11 +82,21 @@ public sealed class WorkflowTests : IAsyncLifetime
         var lettered = MaterialUnderbase.ApplyLetters(_page.Data, mask, letters, printWhite: false, default);
         Assert.NotSame(mask, lettered);
         Assert.NotEmpty(lettered.Material!.ClearCmyk!);
-        // Selective white: one picked piece becomes its own layer.
+        // Selective white: the first picked piece becomes its own layer, a second lasso grows that
+        // layer, and a removal takes white away from it.
         var piece = MaskGeometry.Coverage([[new(20, 50), new(40, 50), new(40, 70), new(20, 70)]]);
         var (selected, selectedLayer) = WhiteUnderbaseSelection.Apply(_page.Data, PageMask.Empty, piece, false, default);
         Assert.NotNull(selectedLayer);
         Assert.Equal(400, Area(MaskGeometry.Build(_page.Data, selected, false)), 0);
+        var other = MaskGeometry.Coverage([[new(60, 50), new(80, 50), new(80, 70), new(60, 70)]]);
+        var (grown, grownLayer) = WhiteUnderbaseSelection.Apply(_page.Data, selected, other, false, default);
+        Assert.Equal(selectedLayer, grownLayer);
+        Assert.Single(grown.ManualMasks);
+        Assert.Equal(800, Area(MaskGeometry.Build(_page.Data, grown, false)), 0);
+        var (shrunk, shrunkLayer) = WhiteUnderbaseSelection.Apply(_page.Data, grown, piece, true, default);
+        Assert.NotSame(grown, shrunk);
+        Assert.Equal(selectedLayer, shrunkLayer);
+        Assert.Equal(400, Area(MaskGeometry.Build(_page.Data, shrunk, false)), 0);
     }
 
     [Fact]
