@@ -75,6 +75,50 @@ public sealed class LicensingTests : IDisposable
     }
 
     [Fact]
+    public async Task NoSettingNamesTheTrustedIssuer()
+    {
+        using var server = new LicensingServer();
+        StateFile(Package());
+        string?[] saved = [.. new[] { "VELVAZA_DATA_DIR", "VELVAZA_LICENSING_ORIGIN", "VELVAZA_LICENSING_ISSUER" }.Select(Environment.GetEnvironmentVariable)];
+        Environment.SetEnvironmentVariable("VELVAZA_DATA_DIR", _dir);
+        Environment.SetEnvironmentVariable("VELVAZA_LICENSING_ORIGIN", server.Origin);
+        Environment.SetEnvironmentVariable("VELVAZA_LICENSING_ISSUER", IssuerKid + ":" + WireJson.Encode(IssuerPublic));
+        try
+        {
+            var status = await LicensingPolicy.ForCurrentUser().GetCommandStartupStatusAsync(default);
+            Assert.Equal(LicenseAvailability.StateUnavailable, status.Availability);
+            Assert.Equal("license-state-unavailable", status.DenialCode);
+            Assert.Empty(server.Requests);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("VELVAZA_DATA_DIR", saved[0]);
+            Environment.SetEnvironmentVariable("VELVAZA_LICENSING_ORIGIN", saved[1]);
+            Environment.SetEnvironmentVariable("VELVAZA_LICENSING_ISSUER", saved[2]);
+        }
+    }
+
+    [Fact]
+    public async Task AFailedExchangeOrADamagedStateRefusesWithACode()
+    {
+        using var server = new LicensingServer();
+        var file = StateFile(Package());
+        var before = File.ReadAllBytes(file);
+        // The stand-in's self-signed certificate is not trusted here, so the exchange cannot be made.
+        var policy = new LicensingPolicy(file, server.Origin, IssuerKid + ":" + WireJson.Encode(IssuerPublic), () => Clock);
+        var status = await policy.GetCommandStartupStatusAsync(default);
+        Assert.Equal(LicenseAvailability.ActivationRequired, status.Availability);
+        Assert.Equal("unreachable", status.ExchangeCode);
+        Assert.Equal(before, File.ReadAllBytes(file));
+        foreach (var damaged in new[] { "not json", "{}", "null" })
+        {
+            File.WriteAllText(file, damaged);
+            Assert.Equal("state-invalid", Assert.Throws<LicensingProtocolException>(() => new LicensingPolicy(file, server.Origin,
+                IssuerKid + ":" + WireJson.Encode(IssuerPublic), () => Clock)).Code);
+        }
+    }
+
+    [Fact]
     public void MalformedOrNewerPackagesAreRefused()
     {
         byte[] seed = LicensingClient.CreateInstallationSeed();
