@@ -53,7 +53,8 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
     {
         try
         {
-            var n = await RunAsync(["show", pdfPath, "trailer/Root/OutputIntents/0/DestOutputProfile/N"], ct).ConfigureAwait(false);
+            // mutool show numbers array items from 1.
+            var n = await RunAsync(["show", pdfPath, "trailer/Root/OutputIntents/1/DestOutputProfile/N"], ct).ConfigureAwait(false);
             return int.TryParse(n.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var components)
                 ? new(true, components) : new(false, 0);
         }
@@ -64,6 +65,9 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
     {
         if (context.Validate() is { Count: > 0 } violations)
             throw new ArgumentException(string.Join("; ", violations));
+        // Page numbers are 1-based; mutool would render the nearest page for one out of range.
+        if (pageNumber < 1 || pageNumber > await GetPageCountAsync(pdfPath, ct).ConfigureAwait(false))
+            throw new ArgumentOutOfRangeException(nameof(pageNumber));
         var clock = Stopwatch.StartNew();
         var fileHash = await FileHasher.HashFileAsync(pdfPath, ct).ConfigureAwait(false);
         using var snapshot = new ColorProfileSnapshot(context, builtInProfile);

@@ -20,8 +20,6 @@ public static class PsdReader
 
     public const ushort ModeGray = 1, ModeRgb = 3, ModeCmyk = 4, ModeMultichannel = 7;
 
-    /// <summary>The whole PSD in memory — right for thumbnails and tests. For a two-gigabyte delivery
-    /// use <see cref="PsdPlateScanner"/>, which reads one plane at a time from disk.</summary>
     /// <summary>A PSD file, refused before decoding when it is larger than the budget allows.</summary>
     public static SeparationRaster Read(string path, Native.NativeRasterBudget budget)
     {
@@ -35,6 +33,8 @@ public static class PsdReader
         return Read(bytes);
     }
 
+    /// <summary>The whole PSD in memory — right for thumbnails and tests. For a two-gigabyte delivery
+    /// use <see cref="PsdPlateScanner"/>, which reads one plane at a time from disk.</summary>
     public static SeparationRaster Read(ReadOnlySpan<byte> b)
     {
         var info = ReadHeader(b, out int o);

@@ -22,6 +22,8 @@ public sealed class ColorTests : IDisposable
         var renderer = SeparationEngines.Create(SeparationEngineKind.Cli, Cache());
         Assert.IsType<MuPdfCliSeparationRenderer>(renderer);
         Assert.Equal(2, await renderer.GetPageCountAsync(_pdf));
+        foreach (var missing in new[] { 0, 3 })
+            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => renderer.RenderAsync(_pdf, missing, ColorContext.Default));
         var raster = await RenderPage1(renderer);
         // Page 1 is turned a quarter: 200 x 100 pt shows 100 x 200 px at 72 dpi.
         Assert.Equal((100, 200), (raster.Width, raster.Height));

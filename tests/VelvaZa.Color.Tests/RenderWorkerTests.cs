@@ -44,8 +44,53 @@ public sealed class RenderWorkerTests : IDisposable
         var spot = Assert.Single(raster.SpotPlates);
         Assert.Equal(("Spot1", 1.0), (spot.Name, Math.Round(spot.Equivalent!.Value.M, 2)));
         Assert.NotNull(raster.Passport);
-        var inks = await ((MuPdfNativeSeparationRenderer)renderer.Primary).GetInksAsync(_pdf, 1);
+        var native = (MuPdfNativeSeparationRenderer)renderer.Primary;
+        var inks = await native.GetInksAsync(_pdf, 1);
         Assert.Contains(inks, i => i.Name == "Spot1");
+        // Every call closes its source session on the worker, which keeps running: one start serves them all.
+        for (int dpi = 30; dpi < 36; dpi++)
+            Assert.StartsWith("mupdf-native", (await renderer.RenderAsync(_pdf, 2, ColorContext.Default with { Dpi = dpi })).EngineId);
+        // Page 1 is turned a quarter: 200 x 100 pt shows 100 x 200 px at 72 dpi.
+        var rgb = await native.RenderRgbAsync(_pdf, 1, 72, Path.Combine(_dir, "page.png"));
+        Assert.Equal((100, 200), (rgb.Width, rgb.Height));
+        Assert.Equal(1, native.Worker.StartCount);
+    }
+
+    // A copy of the two-page art with a CMYK output intent (Debian's SWOP profile).
+    string WithOutputIntent()
+    {
+        var icc = System.Text.Encoding.Latin1.GetString(File.ReadAllBytes("/usr/share/color/icc/ghostscript/default_cmyk.icc"));
+        var art = File.ReadAllText(_pdf, System.Text.Encoding.Latin1);
+        var objects = System.Text.RegularExpressions.Regex.Matches(art, @"\d+ 0 obj\n(.*?)\nendobj", System.Text.RegularExpressions.RegexOptions.Singleline)
+            .Select(m => m.Groups[1].Value).ToList();
+        objects[0] = "<< /Type /Catalog /Pages 2 0 R /OutputIntents [<< /Type /OutputIntent /S /GTS_PDFX /OutputConditionIdentifier (SWOP) /DestOutputProfile 11 0 R >>] >>";
+        objects.Add(TestPdf.Stream("/N 4", icc));
+        return TestPdf.Write(Path.Combine(_dir, "intent.pdf"), [.. objects]);
+    }
+
+    [Fact]
+    public async Task OutputIntentsAreFoundAndPrintConditionsReachTheProof()
+    {
+        Environment.SetEnvironmentVariable("VELVAZA_RENDER_WORKER", StandIn());
+        var intent = WithOutputIntent();
+        var cli = (MuPdfCliSeparationRenderer)SeparationEngines.Create(SeparationEngineKind.Cli, Cache());
+        Assert.Equal(new(true, 4), await cli.GetOutputIntentAsync(intent));
+        Assert.Equal(new(false, 0), await cli.GetOutputIntentAsync(_pdf));
+        using var renderer = (FallbackSeparationRenderer)SeparationEngines.Create(SeparationEngineKind.Native, Cache());
+        var native = (MuPdfNativeSeparationRenderer)renderer.Primary;
+        Assert.Equal(new(true, 4), await native.GetOutputIntentAsync(intent));
+        // The proof of the document's own condition, and of a selected one on art without an intent.
+        const string Profiles = "/usr/share/color/icc/ghostscript/";
+        var rgb = PrintProofProfile.Open(Profiles + "srgb.icc", rgbDestination: true);
+        foreach (var (pdf, cmyk) in new[] { (intent, (PrintProofProfile?)null), (_pdf, PrintProofProfile.Open(Profiles + "default_cmyk.icc", false)) })
+        {
+            using var source = await PdfCore.Documents.PdfSourceSession.CaptureAsync(pdf);
+            using var proof = new PrintProofSession(rgb, cmyk, RenderingIntent.RelativeColorimetric, true);
+            var image = await proof.RenderAsync(native, source, 1, 36, null, default);
+            Assert.Equal(image.Width * image.Height * 4, image.Bgra.Length);
+            Assert.True(image.Width > 0);
+        }
+        Assert.Equal(1, native.Worker.StartCount);
     }
 
     [Fact]
