@@ -242,6 +242,57 @@ public class AnalysisResultTests
     }
 
     [Fact]
+    public void PageSummaryDiffTitlesSayWhatDiffers()
+    {
+        PageSummary Page(int n, bool transparency, bool overprint, double width = 210, double height = 297) => new()
+        {
+            PageNumber = n, MediaWidthMm = width, MediaHeightMm = height, HasTrimBox = true,
+            Color = new PageColorFacts { Rgb = true, Transparency = transparency, Overprint = overprint, Spots = ["White"] }
+        };
+        var titles = PageSummaryDiff.Compute([Page(1, true, false), Page(2, true, false), Page(3, false, true), Page(4, true, false, 148, 210)])
+            .ToDictionary(d => d.Kind, d => (d.TitleRu, string.Join(",", d.Pages)));
+        Assert.Equal(("Формат 148×210 мм отличается от основного 210×297 мм", "4"), titles[PageDeviationKind.Size]);
+        Assert.Equal(("RGB на всех страницах", ""), titles[PageDeviationKind.Rgb]);
+        Assert.Equal(("Плашечные краски на всех страницах: White", ""), titles[PageDeviationKind.Spots]);
+        Assert.Equal(("Без прозрачности", "3"), titles[PageDeviationKind.Transparency]);
+        Assert.Equal(("Есть наложение (overprint)", "3"), titles[PageDeviationKind.Overprint]);
+        Assert.Equal("MediaBox 210×297, без BleedBox", Page(1, false, false).BoxesKey);
+    }
+
+    [Fact]
+    public void DifferencesFromTheDefaultsNameTheirSettings()
+    {
+        var changed = new DocumentOptions
+        {
+            OutputProfile = "press.icc", Mode = "convert", Intent = "perceptual", ForceIntent = true, Overprint = false,
+            SourceCmyk = "c.icc", SourceRgb = "r.icc", SourceGray = "g.icc", Priority = "user", SoftProof = false,
+            PaperWhite = true, SeparationEngine = "cli"
+        };
+        Assert.Equal(["Изменён профиль вывода", "Изменён режим обработки цвета", "Изменён замысел цветопередачи",
+            "Изменено принудительное применение замысла", "Изменена симуляция наложения", "Изменён исходный профиль CMYK",
+            "Изменён исходный профиль RGB", "Изменён исходный профиль Gray", "Изменён приоритет профилей",
+            "Изменена экранная цветопроба", "Изменена имитация белизны бумаги", "Изменён движок цветоделения"],
+            changed.DifferencesFrom(new DocumentOptions()));
+    }
+
+    [Fact]
+    public void ResolutionSummaryGivesThePlacedSizeInMillimetres()
+    {
+        var before = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        try
+        {
+            var image = new ImageInfo
+            {
+                PixelWidth = 2480, PixelHeight = 3508, ColorSpace = new ColorSpaceInfo { Type = ColorSpaceType.DeviceCMYK },
+                EffectivePpiX = 300, EffectivePpiY = 300, PlacedWidthMm = 210, PlacedHeightMm = 297
+            };
+            Assert.EndsWith(" · 300 ppi · 210.0 × 297.0 мм", ResolutionSummary.DescribeRu(image));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = before; }
+    }
+
+    [Fact]
     public void PageFindingsForBoxCoverage()
     {
         var all = PageFindings.Coverage("TrimBox", [1, 2, 3], 3, FindingTone.Warn);
