@@ -66,8 +66,7 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
         if (context.Validate() is { Count: > 0 } violations)
             throw new ArgumentException(string.Join("; ", violations));
         // Page numbers are 1-based; mutool would render the nearest page for one out of range.
-        if (pageNumber < 1 || pageNumber > await GetPageCountAsync(pdfPath, ct).ConfigureAwait(false))
-            throw new ArgumentOutOfRangeException(nameof(pageNumber));
+        if (pageNumber < 1) throw new ArgumentOutOfRangeException(nameof(pageNumber));
         var clock = Stopwatch.StartNew();
         var fileHash = await FileHasher.HashFileAsync(pdfPath, ct).ConfigureAwait(false);
         using var snapshot = new ColorProfileSnapshot(context, builtInProfile);
@@ -78,6 +77,9 @@ public sealed class MuPdfCliSeparationRenderer : ISeparationRenderer
             if (SeparationPassport.CacheMatches(stored, hit, fileHash, pageNumber, EngineId))
                 return Finish(hit, stored, meta.Warnings, clock.Elapsed, fromCache: true);
         }
+        // Only a page that rendered is cached, so the page count is read on a miss alone.
+        if (pageNumber > await GetPageCountAsync(pdfPath, ct).ConfigureAwait(false))
+            throw new ArgumentOutOfRangeException(nameof(pageNumber));
         var oi = await GetOutputIntentAsync(pdfPath, ct).ConfigureAwait(false);
         var warnings = new List<string>();
         if (context.OutputProfilePath is not null || context.ProofProfilePath is not null || context.SourceCmykProfilePath is not null
