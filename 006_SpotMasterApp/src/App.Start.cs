@@ -1,17 +1,17 @@
 using Microsoft.UI.Dispatching;
 using Microsoft.UI.Xaml;
-using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Markup;
 
 namespace SpotMaster.App;
 
 // The start in code: App.xaml stays out of the build because WinUI's XAML compiler does not run
 // off Windows, so the entry point, InitializeComponent and the XAML type metadata the compiler
-// would generate are written here.
+// would generate are written here. The WinUI control resources are merged in App.OnLaunched,
+// first, because Application.Resources cannot be used while App is being constructed.
 public partial class App : IXamlMetadataProvider
 {
-    /// <summary>Merges the WinUI control resources that NumberBox, InfoBar and SelectorBar need.</summary>
-    private void InitializeComponent() => Resources.MergedDictionaries.Add(new XamlControlsResources());
+    /// <summary>Stands for what App.xaml declares: no resources, so nothing is loaded here.</summary>
+    private void InitializeComponent() { }
 
     // WinUI resolves the control types and resources through the application's provider; the app
     // defines no XAML types of its own, so the WinUI controls' provider answers for it.

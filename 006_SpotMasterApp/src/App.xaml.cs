@@ -15,6 +15,7 @@ public partial class App : Application
     /// <param name="args">Launch activation arguments supplied by WinUI.</param>
     protected override async void OnLaunched(LaunchActivatedEventArgs args)
     {
+        Resources.MergedDictionaries.Add(new Microsoft.UI.Xaml.Controls.XamlControlsResources());
         _window = new MainWindow();
         _window.Activate();
         // Element zero is the executable path, so this is the first user argument. Any later

@@ -22,6 +22,8 @@ public sealed record PdfEffectiveGeometryQuery(
 
 public sealed record PdfAreaRing(IReadOnlyList<PdfPoint> Points, bool IsHole);
 
+public sealed record PdfAreaBounds(double X0, double Y0, double X1, double Y1);
+
 public sealed record PdfPaintArea(
     bool Requested,
     bool PaintEnabled,
