@@ -107,10 +107,10 @@ public static class TextStore
 
     /// <summary>
     /// A formatted operator text with placeholders {0}, {1}..., formatted
-    /// with the current culture.
+    /// with the active <see cref="Culture"/>.
     /// </summary>
     public static string Format(string key, params object?[] args)
-        => string.Format(CultureInfo.CurrentCulture, Get(key), args);
+        => string.Format(_culture, Get(key), args);
 
     // Reads every embedded Strings/<folder>/<name>.resw resource once and
     // freezes the resulting tables.

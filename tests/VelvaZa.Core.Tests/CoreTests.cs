@@ -287,7 +287,7 @@ public class AnalysisResultTests
                 PixelWidth = 2480, PixelHeight = 3508, ColorSpace = new ColorSpaceInfo { Type = ColorSpaceType.DeviceCMYK },
                 EffectivePpiX = 300, EffectivePpiY = 300, PlacedWidthMm = 210, PlacedHeightMm = 297
             };
-            Assert.EndsWith(" · 300 ppi · 210.0 × 297.0 мм", ResolutionSummary.DescribeRu(image));
+            Assert.EndsWith(" · 300 ppi · 210,0 × 297,0 мм", ResolutionSummary.DescribeRu(image));
         }
         finally { System.Globalization.CultureInfo.CurrentCulture = before; }
     }
