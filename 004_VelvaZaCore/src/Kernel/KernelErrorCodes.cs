@@ -29,6 +29,7 @@ public static class KernelErrorCodes
         Cancelled, SourceChanged, WorkerCrashed, WorkerStalled, Timeout, HostStopped,
         BackendUnavailable, ProtocolIncompatible, InvalidRequest, ResultInvalid,
         KernelIntegrityFailed, AnalysisFailed, HostJobFailed, ResultCleanupFailed,
+        DiskSpaceLow,
     };
 }
 
