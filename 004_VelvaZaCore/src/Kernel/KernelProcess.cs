@@ -63,7 +63,11 @@ public sealed class KernelProcess : IDisposable
         _job.Dispose();
         // The registration is removed before the wait handle and the process handle are released,
         // because the wait handle only borrows the process handle.
-        _wait.Unregister(null);
+        using (var unregistered = new ManualResetEvent(false))
+        {
+            if (_wait.Unregister(unregistered)) unregistered.WaitOne();
+        }
+        _exited.TrySetCanceled();
         _waitHandle.Dispose();
         _process.Dispose();
         try { StandardOutput.Dispose(); } catch { }
