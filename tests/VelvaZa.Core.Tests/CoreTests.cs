@@ -54,6 +54,9 @@ public sealed class CoreTests : IDisposable
         Assert.True(loaded.Contains("/a.pdf") && loaded.IsPinned("/a.pdf"));
         Assert.True(loaded.Contains("/c.pdf"));
         Assert.False(loaded.Contains("/b.pdf"));
+        using (new FileStream(recentsPath, FileMode.Open, FileAccess.Read, FileShare.None))
+            loaded.Mutate(store => store.Add("/d.pdf"));
+        Assert.True(new RecentFilesStore(recentsPath, max: 2).Load().IsPinned("/a.pdf"));
     }
 
     [Fact]

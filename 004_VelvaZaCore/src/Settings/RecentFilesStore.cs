@@ -40,6 +40,8 @@ public sealed class RecentFilesStore
     /// Index 0 is the most recently opened entry; read or change it only while holding _gate.
     /// </summary>
     private List<RecentFileEntry> _mru = new();
+    /// <summary>Set by the last load when the file existed but could not be read.</summary>
+    private bool _readFailed;
 
     /// <param name="max">The size the list is trimmed to (1–50).</param>
     public RecentFilesStore(string filePath, int max = DefaultMax)
@@ -94,6 +96,7 @@ public sealed class RecentFilesStore
     private void LoadCore()
     {
         _mru = new List<RecentFileEntry>();
+        _readFailed = false;
         try
         {
             if (!File.Exists(FilePath))
@@ -118,9 +121,15 @@ public sealed class RecentFilesStore
 
             Trim(null);
         }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            // An unreadable file yields an empty list; Mutate does not save over it.
+            _mru = new List<RecentFileEntry>();
+            _readFailed = true;
+        }
         catch
         {
-            // Unreadable or malformed JSON yields an empty list; inside Mutate that list plus the
+            // Malformed JSON yields an empty list; inside Mutate that list plus the
             // change is then saved over the file.
             _mru = new List<RecentFileEntry>();
         }
@@ -161,11 +170,21 @@ public sealed class RecentFilesStore
         {
             // Reloading first picks up what other processes saved since the last load, so their
             // changes are not overwritten.
+            var previous = _mru;
             LoadCore();
+            if (_readFailed)
+            {
+                // The file could not be read; keep the previous list in memory and leave the file as it is.
+                _mru = previous;
+            }
+
             // The lock is reentrant, so the callback may call Add, SetPinned or Remove on this
             // store.
             change(this);
-            SaveCore();
+            if (!_readFailed)
+            {
+                SaveCore();
+            }
         }
     }
 
