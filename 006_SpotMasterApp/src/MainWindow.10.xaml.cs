@@ -252,8 +252,10 @@ public sealed partial class MainWindow : Window
         // Artifacts are captured before the picker awaits, so the save matches the state at the
         // moment it was requested.
         artifacts = _webExporter.Snapshot(false);
-        var file = await new FileSavePicker { SuggestedFileName = _source.Document.Title,
-            SuggestedStartLocation = PickerLocationId.DocumentsLibrary, FileTypeChoices = { { "Spot проект", new[] { MaskProject.Extension } } } }.PickSaveFileAsync();
+        var picker = new FileSavePicker { SuggestedFileName = _source.Document.Title,
+            SuggestedStartLocation = PickerLocationId.DocumentsLibrary, FileTypeChoices = { { "Spot проект", new[] { MaskProject.Extension } } } };
+        InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(this));
+        var file = await picker.PickSaveFileAsync();
         if (file is null) return;
         await ReplaceImagesAndSaveAsync(file, artifacts,
             async (ct) =>
