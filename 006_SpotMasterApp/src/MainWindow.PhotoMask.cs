@@ -387,7 +387,8 @@ public sealed partial class MainWindow
         _photoLifetime?.Cancel();
         _photoLifetime?.Dispose();
         _photoLifetime = new();
-        var cancellation = _photoLifetime.Token;
+        var lifetime = _photoLifetime;
+        var cancellation = lifetime.Token;
         try
         {
             for (var index = 0; index < images.Length; index++)
@@ -402,8 +403,8 @@ public sealed partial class MainWindow
                 var model = await _segmenter.QuickMaskAsync(context, source, cancellation);
                 var refined = await PhotoEdgeRefiner.RefineAsync(_page, source, context.Image,
                     model.Photo, cancellation: cancellation);
-                // Each pass replaces the whole photo list with this single refined layer.
-                history.Apply(history.Value with { Photos = [refined] }, "Чистый фон");
+                // Each pass adds or replaces this single refined layer in the photo list.
+                history.Apply(history.Value.WithPhoto(refined), "Чистый фон");
             }
             _previewBeforeEdits = false;
             Changed();
@@ -414,8 +415,8 @@ public sealed partial class MainWindow
         }
         finally
         {
-            _photoLifetime.Dispose();
-            _photoLifetime = null;
+            lifetime.Dispose();
+            if (ReferenceEquals(_photoLifetime, lifetime)) _photoLifetime = null;
             RefreshPhotoControls();
         }
     }
