@@ -341,8 +341,8 @@ public sealed partial class MainWindow : Window
             return;
         ListView list = ReferenceEquals(sender, StudioHistoryButton) ? StudioHistoryList : HistoryList;
         Flyout flyout = ReferenceEquals(list, StudioHistoryList) ? StudioHistoryFlyout : HistoryFlyout;
-        var steps = current.Steps.Select((label, index) =>
-            new MaskHistoryStep(index, index == 0 ? label : $"Шаг {index} · {label}")).ToArray();
+        var steps = current.Steps.Select((step, index) =>
+            new MaskHistoryStep(index, index == 0 ? step.Label : $"Шаг {index} · {step.Label}")).ToArray();
         list.ItemsSource = steps;
         list.SelectedIndex = current.Position;
         Microsoft.UI.Xaml.Controls.Button sourceButton = ReferenceEquals(list, StudioHistoryList)
