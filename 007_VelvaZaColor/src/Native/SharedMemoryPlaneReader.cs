@@ -63,7 +63,7 @@ public static class SharedMemoryPlaneReader
         {
             cancellationToken.ThrowIfCancellationRequested();
             // The destination rows are packed at Width bytes, without the stride padding.
-            var data = new byte[w * h];
+            var data = new byte[checked(w * h)];
             // An unpadded plane is copied as one run. Otherwise rows are copied one by one,
             // skipping Stride - Width bytes each.
             if (stride == w)
