@@ -116,6 +116,15 @@ public sealed class MuPdfCliObjectTracer {
 		p.BeginErrorReadLine();
 
 		List<PageObjects> result;
+		// Killing mutool on cancellation closes its stdout, so a blocked read returns.
+		using var killOnCancel = timeout.Token.Register(() => {
+			try {
+				if (!p.HasExited)
+					p.Kill(entireProcessTree: true);
+			} catch {
+				// Der Prozess kann inzwischen bereits beendet sein.
+			}
+		});
 		try {
 			result = await Task.Run(() => TraceParser.Parse(p.StandardOutput, timeout.Token), timeout.Token);
 			await p.WaitForExitAsync(timeout.Token);
