@@ -174,7 +174,7 @@ public sealed class PlaneStatisticsCache : IDisposable
 		ArgumentNullException.ThrowIfNull(data);
 		CoverageMoments moments = data.Moments;
 		if (data.Format != "velvaza.colour-statistics" || data.Version != 1 || !data.SamplesVerified ||
-			 data.IsComplete ||
+			 !data.IsComplete ||
 			 !StoredPlaneStatistics.Hash(data.DocumentSha256) || !IsKey(data.ChannelsFingerprint) || !IsKey(data.Fingerprint) ||
 			 data.PageIndex < 0 || data.BytesRead is < 4 or > (1L << 40) ||
 			 data.SampleBufferBytes is < 1 or > (64 << 20) ||
