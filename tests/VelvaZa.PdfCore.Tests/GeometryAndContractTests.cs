@@ -64,6 +64,8 @@ public class GeometryAndContractTests
         var paged = SpotPathQueries.FromAnalysis(analysis, new SpotPathQuery(Offset: 0, Limit: 1));
         Assert.True(paged.HasMore);
         Assert.Equal(1, paged.NextOffset);
+        var unpaintedStroke = Path(square, FillRule.NonZero, true) with { FillPaint = spot };
+        Assert.False(SpotPathQueries.FromAnalysis(analysis with { Paths = [unpaintedStroke] }, new SpotPathQuery()).Instances.Single().StrokeWidthCommandCandidate);
 
         // The definition id ignores placement of a stream-bound path; the instance id does not.
         var a = PdfPathIdentity.FromSource(Source);

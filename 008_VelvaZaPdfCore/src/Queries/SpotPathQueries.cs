@@ -77,7 +77,7 @@ public static class SpotPathQueries
             _instances.Add(new(index, PdfPathIdentity.FromSource(source), source, ReadOnly(candidate), path.FillRule, path.Stroke, Copy(fill), Copy(stroke),
                 path.Stroke ? path.StrokeStyle with { Dash = ReadOnly(path.StrokeStyle.Dash) } : null, path.PaintMatrix, path.FillAlpha, path.StrokeAlpha,
                 path.FillOverprint, path.StrokeOverprint, path.OverprintMode, path.BlendMode, path.HasSoftMask, path.Segments.Count, path.Clips.Count,
-                paintCoverage, clipCoverage, path.Stroke && path.StrokePaint.IsKnown && path.StrokePaint.SpotNames.Any(Keep)));
+                paintCoverage, clipCoverage, stroke is not null && stroke.IsKnown && stroke.SpotNames.Any(Keep)));
         }
 
         public SpotPathQueryResult Finish(VectorAnalysis analysis)

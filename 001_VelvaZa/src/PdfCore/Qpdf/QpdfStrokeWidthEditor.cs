@@ -160,7 +160,7 @@ public static class QpdfStrokeWidthEditor
 				}
 			if (target < 0) Reject("target-missing", "Source binding no longer resolves to a painted path");
 			var path = a.Paths[target];
-			if (!path.Stroke || !path.StrokePaint.IsKnown || !path.StrokePaint.SpotNames.Contains(edit.SpotName, StringComparer.Ordinal))
+			if (!path.Stroke || path.StrokePaint?.IsKnown != true || !path.StrokePaint.SpotNames.Contains(edit.SpotName, StringComparer.Ordinal))
 				Reject("spot-mismatch", "Target must be a stroked path using the specified native spot name");
 			// Exact comparison against the width the analyser reports.
 			if (path.StrokeStyle.Width != edit.ExpectedWidth)
