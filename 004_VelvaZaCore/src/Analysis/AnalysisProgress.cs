@@ -14,16 +14,16 @@ namespace VelvaZa.Core.Analysis;
 /// for progress ticks with no completed page behind them.
 /// </param>
 /// <param name="Stage">
-/// PDF-390/PDF-392: when the report was supplied through
+/// When the report was supplied through
 /// <see cref="VelvaZa.PdfCore.PdfAnalysisProgress"/> (rather than the
 /// untyped raw Action adapter), the owned observer phase name, so a
 /// consumer can tell the page-tree walk from the optional-content
 /// enumeration and a resource walk — especially on a zero-page document,
 /// where those are the only phases that can emit at all. <c>null</c> for
 /// the untyped fallback path and eventually for the result-so-far partial
-/// payloads. PDF-392 also uses this for the per-page phase pair
+/// payloads. It is also used for the per-page phase pair
 /// <c>content-streams</c> and <c>object-map</c> that fires once per page
-/// before the extractor runs, so a consumer can tell a GUI-553-shaped
+/// before the extractor runs, so a consumer can tell a
 /// multi-megabyte-content-stream + large-object-map page apart from a
 /// genuinely empty analyzer.
 /// </param>

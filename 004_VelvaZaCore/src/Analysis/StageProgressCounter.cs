@@ -4,7 +4,7 @@ namespace VelvaZa.Core.Analysis;
 
 /// <summary>
 /// A per-analyzer monotonic done/total counter fed purely from observed
-/// <see cref="PdfAnalysisProgress"/> reports (PDF-392). It enforces two
+/// <see cref="PdfAnalysisProgress"/> reports. It enforces two
 /// invariants that are easy to get wrong at every call site:
 ///
 /// <list type="bullet">
@@ -14,8 +14,8 @@ namespace VelvaZa.Core.Analysis;
 /// as <see cref="VelvaZa.PdfCore.PdfAnalysisStage.ResourceWalk"/> with
 /// different <see cref="PdfAnalysisProgress.Detail"/> values, and conflating
 /// them would read one's count as the other's;</item>
-/// <item>a total is never carried across a stage boundary (unknown-total, per
-/// the PDF-390 contract), and once set it is never replaced by an unknown
+/// <item>a total is never carried across a stage boundary (unknown-total),
+/// and once set it is never replaced by an unknown
 /// one — a stage that has reported a real total keeps it monotonic even if a
 /// later report in the same stage degrades to an untotalled indeterminate
 /// tick.</item>
@@ -37,7 +37,7 @@ public sealed class StageProgressCounter
     /// <summary>Items counted so far in <see cref="Stage"/>, monotonic within it.</summary>
     public long Done { get; private set; }
 
-    /// <summary>Known total for <see cref="Stage"/>, monotonic within it; <c>null</c> when unknown (the PDF-390 contract for an unbounded walk).</summary>
+    /// <summary>Known total for <see cref="Stage"/>, monotonic within it; <c>null</c> when unknown (an unbounded walk).</summary>
     public long? Total { get; private set; }
 
     /// <summary>
@@ -66,7 +66,7 @@ public sealed class StageProgressCounter
         Done = Math.Max(Done, Math.Max(0, done));
     }
 
-    /// <summary>Clears back to the no-stage-observed initial state (PDF-1112).</summary>
+    /// <summary>Clears back to the no-stage-observed initial state.</summary>
     public void Reset()
     {
         Stage = null;
@@ -90,8 +90,8 @@ public sealed class StageProgressCounter
         var detail = p.Detail;
         // With no detail, the stage is keyed by its enum name alone.
         if (string.IsNullOrEmpty(detail)) return p.Stage.ToString();
-        // PDF-534/535: `optional-content` (GUI-586 zero-OCG fast path) and
-        // `page-tree` (GUI-817 streaming walk) deliberately mirror `catalog`'s
+        // `optional-content` (zero-OCG fast path) and
+        // `page-tree` (streaming walk) deliberately mirror `catalog`'s
         // detail shape — `<name>-<count>` for a completed run and a bare
         // `<name>` once a sibling run moves this stream's watermark — so the
         // generic first-`-` split below would split every such run into its

@@ -1,8 +1,7 @@
 namespace VelvaZa.Core.Cache;
 
 /// <summary>
-/// A byte-budgeted least-recently-used cache. Implements C-ADR-001 §4 (and
-/// BI-2029): the budgeted retained data is capped by a single memory budget
+/// A byte-budgeted least-recently-used cache. The budgeted retained data is capped by a single memory budget
 /// that covers every page-derived cache. When a new entry would overrun the
 /// budget, least-recently-used entries are evicted until it fits.
 ///

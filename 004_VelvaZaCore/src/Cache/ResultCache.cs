@@ -11,7 +11,7 @@ namespace VelvaZa.Core.Cache;
 /// <summary>
 /// Two-level result cache: a small in-memory LRU over a disk cache that
 /// survives process restarts. Entries are invalidated whenever the source
-/// file's content changes (fingerprint check). Implements C-ADR-001: the
+/// file's content changes (fingerprint check). The
 /// memory tier is capped by an LRU budget.
 /// </summary>
 public sealed class ResultCache
@@ -287,8 +287,8 @@ public sealed class ResultCache
 
     /// <summary>
     /// Fingerprints a file for cache-invalidation purposes: file length and
-    /// last-write timestamp, plus the first and last 1 MiB of content
-    /// post-GUI-282. Full-file hashing is not practical because this runs on
+    /// last-write timestamp, plus the first and last 1 MiB of content.
+    /// Full-file hashing is not practical because this runs on
     /// every analysis for file identification, and because the write
     /// timestamp alone is not trusted — it can be restored wholesale to
     /// arbitrary backdates, so it cannot, on its own, vouch for an in-place

@@ -11,7 +11,7 @@ public sealed record KernelEffectiveEntry(
 
 /// <summary>
 /// Last effective options the kernel produced for a request, per kernel: repeat
-/// runs carry the accepted options and reuse the cached work (Step 23, D6).
+/// runs carry the accepted options and reuse the cached work.
 /// </summary>
 public static class KernelEffectiveOptions
 {

@@ -2,7 +2,7 @@ using static VelvaZa.Localization.Texts;
 
 namespace VelvaZa.Core.Kernel;
 
-/// <summary>The closed worker error vocabulary (contracts.md: worker error productions).</summary>
+/// <summary>The closed worker error vocabulary.</summary>
 public static class KernelErrorCodes
 {
     public const string Cancelled = "cancelled";
@@ -35,7 +35,7 @@ public static class KernelErrorCodes
 
 /// <summary>
 /// A unit of work that could not complete; the dialog shows the Russian message,
-/// never a result path, token, sid, stderr, or stack (Step 14, "error envelope").
+/// never a result path, token, sid, stderr, or stack.
 /// </summary>
 public sealed class KernelWorkerException : Exception
 {
@@ -58,7 +58,7 @@ public sealed class KernelWorkerException : Exception
     public string MessageRu => KernelErrorText.Describe(Code);
 }
 
-/// <summary>Kernel-error texts (views.md: Ошибка).</summary>
+/// <summary>Kernel-error texts.</summary>
 public static class KernelErrorText
 {
     /// <summary>

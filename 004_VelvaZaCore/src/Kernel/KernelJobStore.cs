@@ -6,7 +6,7 @@ namespace VelvaZa.Core.Kernel;
 /// <summary>
 /// Per-session job-store directory for kernel workers. The host creates it;
 /// it never traverses reparse points and removes only closed or abandoned
-/// session directories at start (D1/D9).
+/// session directories at start.
 /// </summary>
 public sealed class KernelJobStore : IDisposable
 {
@@ -97,7 +97,7 @@ public sealed class KernelJobStore : IDisposable
         Touch();
     }
 
-    /// <summary>2 GiB; the test seam sets bytes directly (Step 14 exit criterion).</summary>
+    /// <summary>2 GiB; the test seam sets bytes directly.</summary>
     public static long MinFreeBytes { get; set; } = 2L << 30;
 
     /// <summary>Closes then removes own directory; false keeps it with a pending-cleanup marker.</summary>
