@@ -64,7 +64,7 @@ public sealed class AppSettings
     public string Language { get; set; } = "ru";
 
     [JsonPropertyName("maxRecentFiles")]
-    public int MaxRecentFiles { get; set; } = 20;
+    public int MaxRecentFiles { get; set; } = RecentFilesStore.DefaultMax;
 
     [JsonPropertyName("defaultZoom")]
     public double DefaultZoom { get; set; } = 1.0;
@@ -315,7 +315,7 @@ public sealed class AppSettings
 
     /// <summary>Tool-sidebar width, clamped 340–520.</summary>
     [JsonPropertyName("inspectorWidth")]
-    public double InspectorWidth { get; set; } = 380;
+    public double InspectorWidth { get; set; } = DefaultInspectorWidth;
 
     /// <summary>Last inspector mode: "info" / "color" / "separations".</summary>
     [JsonPropertyName("inspectorMode")]
