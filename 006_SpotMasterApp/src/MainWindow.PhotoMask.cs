@@ -71,7 +71,7 @@ public sealed partial class MainWindow
         await _pageTask;
     }
 
-#if SPOTMASTER_FOREIGN_CODE // twin of AddPhotoModelPointAsync in MainWindow.11 over PhotoMask members that exist nowhere
+#if SPOTMASTER_FOREIGN_CODE // twin of AddPhotoModelPointAsync in MainWindow.ProjectsAndAutoWhite.cs over PhotoMask members that exist nowhere
     private async Task AddPhotoModelPointAsync(
         PagePreview page,
         MaskHistory history,

@@ -19,7 +19,7 @@ namespace SpotMaster.App
         private async void AutomaticWhiteClick(object sender, RoutedEventArgs args)
             => await CalculateAutomaticWhiteAsync();
 
-#if SPOTMASTER_FOREIGN_CODE // twin of CalculateAutomaticWhiteAsync in MainWindow.11 over types of another version
+#if SPOTMASTER_FOREIGN_CODE // twin of CalculateAutomaticWhiteAsync in MainWindow.ProjectsAndAutoWhite.cs over types of another version
         private async Task CalculateAutomaticWhiteAsync(
             CanvasPoint? sample = null,
             bool? withoutWhite = null,

@@ -106,7 +106,7 @@ public sealed partial class MainWindow
         Status.Text = "ЛКМ добавляет недостающую деталь, ПКМ убирает фон.";
     }
 
-#if SPOTMASTER_FOREIGN_CODE // twin of AddRepairPointAsync (MainWindow.11) over PhotoRepair members that exist nowhere
+#if SPOTMASTER_FOREIGN_CODE // twin of AddRepairPointAsync (MainWindow.ProjectsAndAutoWhite.cs) over PhotoRepair members that exist nowhere
     private async Task AddPhotoRepairPointAsync(CanvasPoint point, bool background)
     {
         if (_photoRepair is not { } repair)
