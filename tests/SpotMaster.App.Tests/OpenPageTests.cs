@@ -43,7 +43,7 @@ public sealed class OpenPageTests : IDisposable
             Assert.Contains(page.Data.Objects, o => o.Id.Length > 0);
         }
         // Every save item of the menu names a sample that ships.
-        var layout = File.ReadAllText(Path.Combine(VelvaZa.Color.Tests.Engines.Root, "006_SpotMasterApp", "src", "MainWindow.Layout.cs"));
+        var layout = File.ReadAllText(Path.Combine(VelvaZa.Color.Tests.Engines.Root, "SpotMaster.App", "src", "MainWindow.Layout.cs"));
         var saved = System.Text.RegularExpressions.Regex.Matches(layout, @"(?i)PrintTestItem\.Tag = ""([^""]+)""").Select(m => m.Groups[1].Value).ToList();
         Assert.Equal(3, saved.Count);
         Assert.All(saved, file => Assert.True(File.Exists(Path.Combine(samples, file)), file));
