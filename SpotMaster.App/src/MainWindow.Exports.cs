@@ -110,7 +110,7 @@ public sealed partial class MainWindow
         // Packs the colour as 0xRRGGBB with alpha ignored; the default 188, 117, 230 gives
         // 0xBC75E6.
         int? previewRgb = preview.IsChecked == true
-            ? (int)(colorPicker.Color.R << 16 | colorPicker.Color.G << 8 | colorPicker.Color.B)
+            ? colorPicker.Color.R << 16 | colorPicker.Color.G << 8 | colorPicker.Color.B
             : null;
         // Папка исходника годится только тогда, когда она не внутри пакетной поставки.
         string startFolder = Path.GetDirectoryName(source.OriginalPath)!;

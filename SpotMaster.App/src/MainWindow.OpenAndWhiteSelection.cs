@@ -476,7 +476,7 @@ public sealed partial class MainWindow : Window
         // Without an outline or a known stock colour the match is returned unfiltered.
         if (match?.Outline is not { Area: { } area } || stockRgb is not { } stock) return match;
         var (ll, la, lb) = WhiteUnderbase.Lab(match.SeedColor);
-        var (sl, sa, sb) = WhiteUnderbase.Lab((int)stock);
+        var (sl, sa, sb) = WhiteUnderbase.Lab(stock);
         // Squared Lab distance of 36 or more means ΔE ≥ 6, a colour clearly unlike the stock, so
         // the match stands. For example, ΔE 5 gives 25 < 36 and goes on to the edge test.
         if ((ll - sl) * (ll - sl) + (la - sa) * (la - sa) + (lb - sb) * (lb - sb) >= 36)

@@ -55,7 +55,7 @@ const double Units=10000;internal const double BandPt=2.834645669291339;
    int contrast=dx*dx+dy*dy+dz*dz;if(contrast<2704)continue;
    // This is the fraction of the way from the outer seed's colour to the inner seed's colour,
    // clamped to 0..1.
-   float local=Math.Clamp((float)(dx*(colors[off]-colors[bgOffset])+dy*(colors[off+1]-colors[bgOffset+1])+dz*(colors[off+2]-colors[bgOffset+2]))/(float)contrast,0f,1f);
+   float local=Math.Clamp((dx*(colors[off]-colors[bgOffset])+dy*(colors[off+1]-colors[bgOffset+1])+dz*(colors[off+2]-colors[bgOffset+2]))/(float)contrast,0f,1f);
    float rx=colors[off]-colors[bgOffset]-local*dx,ry=colors[off+1]-colors[bgOffset+1]-local*dy,rz=colors[off+2]-colors[bgOffset+2]-local*dz;
    // Only colours near the line between the two seed colours count: the squared residual may be at
    // most 81 plus 4% of the contrast. Seeds 100 apart (contrast 10000) allow a residual of about

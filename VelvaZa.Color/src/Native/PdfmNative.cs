@@ -230,7 +230,7 @@ public static unsafe partial class PdfmNative {
         if (y0 < 0 || rows < 0 || y0 + rows > height) throw new ArgumentOutOfRangeException(nameof(rows));
         // The check is against the full page height rather than the slice, because the slice is
         // written in place at its y0 offset within a full-page buffer.
-        if ((long)dst.Length < (long)width * height * 4) throw new ArgumentException("dst too small", nameof(dst));
+        if (dst.Length < (long)width * height * 4) throw new ArgumentException("dst too small", nameof(dst));
         // The arguments are checked before this early return. A zero-row band makes no native call
         // and leaves dst untouched.
         if (rows == 0) return;
@@ -247,7 +247,7 @@ public static unsafe partial class PdfmNative {
         try {
             var ptrs = stackalloc byte*[np];
             for (int i = 0; i < np; i++) {
-                if ((long)planes[i].Length < (long)width * height) throw new ArgumentException($"plane {i} too small");
+                if (planes[i].Length < (long)width * height) throw new ArgumentException($"plane {i} too small");
                 handles[i] = GCHandle.Alloc(planes[i], GCHandleType.Pinned);
                 // Each plane pointer starts at row y0, and the plane stride passed is width, so
                 // planes must be tightly packed at one byte per pixel. For example, width 1000 and

@@ -38,7 +38,7 @@ public static class ColourCheckProgressText
             {
                 // Keeps the counter within 0..total. For example, 7 done of 5 shows 5/5.
                 long layerDone = Math.Clamp(kernel.ItemsDone, 0, layerTotal);
-                return new View(Colour.ColourCheckProgressText_Describe((object)layerDone, (object)layerTotal),
+                return new View(Colour.ColourCheckProgressText_Describe(layerDone, layerTotal),
                     layerDone, layerTotal);
             }
             return new View(Colour.ColourCheckProgressText_Describe_2, Value: 0, Maximum: null);
@@ -72,7 +72,7 @@ public static class ColourCheckProgressText
         if (kernel?.PageIndex is { } page && pagesDone == 0)
             number = Math.Clamp(page + 1, 1, total);
 
-        return new View(Colour.ColourCheckProgressText_Describe_4((object)number, (object)total),
+        return new View(Colour.ColourCheckProgressText_Describe_4(number, total),
             Math.Clamp(pagesDone, 0, total), total);
     }
 

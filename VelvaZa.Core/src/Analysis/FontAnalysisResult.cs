@@ -39,8 +39,8 @@ public sealed class FontAnalysisResult : AnalysisResult
         var parts = new List<string> { total };
         // The same text is passed for the "few" and "many" forms here.
         if (notEmbedded > 0)
-            parts.Add(Texts.Fonts.FontAnalysisResult_SummaryRu_9((object)notEmbedded,
-                (object)Plural(notEmbedded, Texts.Fonts.FontAnalysisResult_SummaryRu_7, Texts.Fonts.FontAnalysisResult_SummaryRu_8, Texts.Fonts.FontAnalysisResult_SummaryRu_8)));
+            parts.Add(Texts.Fonts.FontAnalysisResult_SummaryRu_9(notEmbedded,
+                Plural(notEmbedded, Texts.Fonts.FontAnalysisResult_SummaryRu_7, Texts.Fonts.FontAnalysisResult_SummaryRu_8, Texts.Fonts.FontAnalysisResult_SummaryRu_8)));
         if (type3 > 0)
             parts.Add($"Type 3: {type3}");
 

@@ -48,7 +48,7 @@ public static class ImageReviewText
             ImageOrientation.Rotated180 => en ? "rotated 180°" : Texts.Images.ImageReviewText_Orientation_3,
             ImageOrientation.Rotated90 => en ? "rotated 90°" : Texts.Images.ImageReviewText_Orientation_4,
             ImageOrientation.Rotated270 => en ? "rotated 270°" : Texts.Images.ImageReviewText_Orientation_5,
-            ImageOrientation.MirroredRotated => en ? "mirrored and rotated" : (string?)Texts.Images.ImageReviewText_Orientation_6,
+            ImageOrientation.MirroredRotated => en ? "mirrored and rotated" : Texts.Images.ImageReviewText_Orientation_6,
             _ => null
         };
     }

@@ -138,11 +138,11 @@ public sealed class ImageInfo
 
     /// <summary>Visible width in mm = VisibleBox width @ 72 pt/inch.</summary>
     [JsonIgnore]
-    public double? VisibleWidthMm => VisibleBox is { } v ? v.Width * 25.4 / 72.0 : (double?)null;
+    public double? VisibleWidthMm => VisibleBox is { } v ? v.Width * 25.4 / 72.0 : null;
 
     /// <summary>Visible height in mm.</summary>
     [JsonIgnore]
-    public double? VisibleHeightMm => VisibleBox is { } v ? v.Height * 25.4 / 72.0 : (double?)null;
+    public double? VisibleHeightMm => VisibleBox is { } v ? v.Height * 25.4 / 72.0 : null;
 
     /// <summary>True when the effective color space is RGB.</summary>
     [JsonIgnore]

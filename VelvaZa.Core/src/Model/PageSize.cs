@@ -86,10 +86,10 @@ public sealed class PageSize
         var (mw, mh) = Project(mm);
 
         (double w, double h)? crW = crop.HasValue
-            ? ((double w, double h)?)Project(crop.Value) : null;
+            ? Project(crop.Value) : null;
 
         (double w, double h)? biW = b.EffectiveBleedBox is { } bbRaw
-            ? ((double w, double h)?)Project(bbRaw) : null;
+            ? Project(bbRaw) : null;
 
         // Bleed — TrimBox vs BleedBox
         BleedPerSide? bleed = null;

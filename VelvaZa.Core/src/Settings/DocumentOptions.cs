@@ -115,17 +115,17 @@ public sealed record DocumentOptions
         // this fixed order.
         if (TacLimit != defaults.TacLimit)
         {
-            list.Add(Texts.Common.DocumentOptions_DifferencesFrom((object)TacLimit, (object)defaults.TacLimit));
+            list.Add(Texts.Common.DocumentOptions_DifferencesFrom(TacLimit, defaults.TacLimit));
         }
 
         if (SeparationDpi != defaults.SeparationDpi)
         {
-            list.Add(Texts.Common.DocumentOptions_DifferencesFrom_2((object)SeparationDpi, (object)defaults.SeparationDpi));
+            list.Add(Texts.Common.DocumentOptions_DifferencesFrom_2(SeparationDpi, defaults.SeparationDpi));
         }
 
         if (DensitometerSampleSize != defaults.DensitometerSampleSize)
         {
-            list.Add(Texts.Common.DocumentOptions_DifferencesFrom_3((object)DensitometerSampleSize, (object)DensitometerSampleSize, (object)defaults.DensitometerSampleSize, (object)defaults.DensitometerSampleSize));
+            list.Add(Texts.Common.DocumentOptions_DifferencesFrom_3(DensitometerSampleSize, DensitometerSampleSize, defaults.DensitometerSampleSize, defaults.DensitometerSampleSize));
         }
 
         if (!Eq(OutputProfile, defaults.OutputProfile))

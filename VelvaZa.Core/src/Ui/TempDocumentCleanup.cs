@@ -24,13 +24,13 @@ public static class TempDocuments
         // Only the base name is capped at 80 characters; root and the formatted text add to the
         // full length.
         if (name.Length > 80) name = name[..80];
-        string path = Path.Combine(root, numbered ? Texts.Common.TempDocuments_NewPathNumbered((object)name, (object)now) : Texts.Common.TempDocuments_NewPath((object)name, (object)now));
+        string path = Path.Combine(root, numbered ? Texts.Common.TempDocuments_NewPathNumbered(name, now) : Texts.Common.TempDocuments_NewPath(name, now));
         // The first retry carries suffix 2; the loop only checks existence and does not create the
         // file.
         int n = 2;
         while (File.Exists(path))
         {
-            path = Path.Combine(root, numbered ? Texts.Common.TempDocuments_NewPathNumbered_2((object)name, (object)now, (object)n) : Texts.Common.TempDocuments_NewPath_2((object)name, (object)now, (object)n));
+            path = Path.Combine(root, numbered ? Texts.Common.TempDocuments_NewPathNumbered_2(name, now, n) : Texts.Common.TempDocuments_NewPath_2(name, now, n));
             n++;
         }
         return path;
@@ -43,11 +43,11 @@ public static class TempDocuments
     {
         string name = Path.GetFileNameWithoutExtension(sourcePath);
         if (name.Length > 80) name = name[..80];
-        string path = Path.Combine(root, Texts.Common.TempDocuments_NewPathImage((object)name, (object)now));
+        string path = Path.Combine(root, Texts.Common.TempDocuments_NewPathImage(name, now));
         int n = 2;
         while (File.Exists(path))
         {
-            path = Path.Combine(root, Texts.Common.TempDocuments_NewPathImage_2((object)name, (object)now, (object)n));
+            path = Path.Combine(root, Texts.Common.TempDocuments_NewPathImage_2(name, now, n));
             n++;
         }
         return path;
@@ -59,11 +59,11 @@ public static class TempDocuments
     {
         string name = Path.GetFileNameWithoutExtension(sourcePath);
         if (name.Length > 80) name = name[..80];
-        string path = Path.Combine(root, Texts.Common.TempDocuments_NewPathRotated((object)name, (object)now));
+        string path = Path.Combine(root, Texts.Common.TempDocuments_NewPathRotated(name, now));
         int n = 2;
         while (File.Exists(path))
         {
-            path = Path.Combine(root, Texts.Common.TempDocuments_NewPathRotated_2((object)name, (object)now, (object)n));
+            path = Path.Combine(root, Texts.Common.TempDocuments_NewPathRotated_2(name, now, n));
             n++;
         }
         return path;

@@ -24,7 +24,7 @@ public static class PdfImageQueries
  /// <summary>
  /// Reasons are dropped when the fact is complete.
  /// </summary>
- internal static PdfCoverage Fact(bool complete,string scope,params string[] reasons)=>new(complete?PdfCoverageState.Verified:PdfCoverageState.Partial,scope,complete?Array.Empty<string>():(IReadOnlyList<string>)Array.AsReadOnly(reasons));
+ internal static PdfCoverage Fact(bool complete,string scope,params string[] reasons)=>new(complete?PdfCoverageState.Verified:PdfCoverageState.Partial,scope,complete?Array.Empty<string>():Array.AsReadOnly(reasons));
  static PdfCoverage Unchecked(string scope,string reason)=>new(PdfCoverageState.NotChecked,scope,[reason]);
  static readonly PdfCoverage[] MetadataFacts=[Fact(true,"Declared dimensions and bit depth; no pixel decoding"),Fact(false,"Declared dimensions and bit depth; no pixel decoding","image-metadata-unresolved")];
  static readonly PdfCoverage[] PlacementFacts=[Fact(true,"Original sample grid mapped by CTM/UserUnit before clipping"),Fact(false,"Original sample grid mapped by CTM/UserUnit before clipping","image-placement-unresolved")];
