@@ -425,10 +425,9 @@ internal sealed record PageMask(string[] Included, string[] Excluded, MaskStroke
         if (index < 0)
         {
             // A new photo lands on top of the stack
-            var grown = (photo.LayerId is null ? this
+            return (photo.LayerId is null ? this
                     : this with { ManualMasks = ManualMasks.Where(mask => mask.Id != photo.LayerId).ToArray() })
                 .WithPhotos([.. Photos, photo]);
-            return grown;
         }
         // An existing photo is replaced in place and keeps its position in the stack.
         var photos = Photos.ToArray();
