@@ -161,6 +161,11 @@ public sealed class CoreTests : IDisposable
         Assert.False(UnsavedTempClose.Closes(CloseAnswer.Save, saved: false));
         Assert.False(UnsavedTempClose.Closes(CloseAnswer.Cancel, saved: true));
         Assert.Equal(Workspace.Document, Workspaces.Of("unknown"));
+        var memory = new DocWorkspaceMemory();
+        memory.Remember("print"); memory.Remember("module:numbering");
+        Assert.Equal("print", Workspaces.FallbackMode("module:numbering", memory, true, true, numberingEnabled: false));
+        Assert.Equal("print", memory.RestoreMode(true, true, numberingEnabled: false));
+        Assert.Equal("module:numbering", memory.RestoreMode(false, false, numberingEnabled: true));
         Assert.Equal(RevealKind.None, RevealInFolder.Resolve(null).Kind);
         var live = new LiveSet<int>(2);
         live.Touch(1); live.Touch(2); live.Touch(3);

@@ -61,16 +61,17 @@ public static class Workspaces
     /// <summary>Куда запасть, если режим выключили, пока вкладка была открыта.
     /// Запасной вариант — документ, но тот отдаётся через память: последний
     /// режим документа, а без памяти — <c>info</c>.</summary>
-    public static string FallbackMode(string? mode, DocWorkspaceMemory memory, bool imposerEnabled, bool stickersEnabled)
+    public static string FallbackMode(string? mode, DocWorkspaceMemory memory, bool imposerEnabled, bool stickersEnabled, bool numberingEnabled = false)
     {
         var off = Of(mode) switch
         {
             Workspace.Impose    => !imposerEnabled,
             Workspace.Stickers  => !stickersEnabled,
+            Workspace.Numbering => !numberingEnabled,
             _                   => false
         };
-        // Only the impose and stickers modes are checked against a switch; any other mode is
-        // returned as given. A null memory falls back to "info".
+        // Only module modes are checked against their switches; a document mode is returned as
+        // given. A null memory falls back to "info".
         return off ? memory?.DocumentMode ?? "info" : mode!;
     }
 
@@ -126,12 +127,12 @@ public sealed class DocWorkspaceMemory
     /// <summary>К чему вернуться, едва пользователь ушёл с текущей
     /// вкладки и обратно: к тому же режиму, как было. Выключенная программа
     /// ломала бы такой возврат, и вместо неё — в документ.</summary>
-    public string RestoreMode(bool imposerEnabled, bool stickersEnabled)
+    public string RestoreMode(bool imposerEnabled, bool stickersEnabled, bool numberingEnabled = false)
     {
         // If the current workspace's module is switched off, this returns the remembered document
         // mode instead.
         var live = Current switch { Workspace.Impose => imposerEnabled
-            , Workspace.Stickers => stickersEnabled, _ => true };
+            , Workspace.Stickers => stickersEnabled, Workspace.Numbering => numberingEnabled, _ => true };
         return ModeFor(live ? Current : Workspace.Document);
     }
 }
