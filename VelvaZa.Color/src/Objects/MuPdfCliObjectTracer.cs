@@ -116,25 +116,21 @@ public sealed class MuPdfCliObjectTracer {
 		p.BeginErrorReadLine();
 
 		List<PageObjects> result;
-		// Killing mutool on cancellation closes its stdout, so a blocked read returns.
-		using var killOnCancel = timeout.Token.Register(() => {
+		void Kill() {
 			try {
 				if (!p.HasExited)
 					p.Kill(entireProcessTree: true);
 			} catch {
 				// Der Prozess kann inzwischen bereits beendet sein.
 			}
-		});
+		}
+		// Killing mutool on cancellation closes its stdout, so a blocked read returns.
+		using var killOnCancel = timeout.Token.Register(Kill);
 		try {
 			result = await Task.Run(() => TraceParser.Parse(p.StandardOutput, timeout.Token), timeout.Token);
 			await p.WaitForExitAsync(timeout.Token);
 		} catch (OperationCanceledException) {
-			try {
-				if (!p.HasExited)
-					p.Kill(entireProcessTree: true);
-			} catch {
-				// Der Prozess kann inzwischen bereits beendet sein.
-			}
+			Kill();
 			// Caller cancellation propagates as OperationCanceledException; only the timeout
 			// becomes a SeparationRenderException.
 			if (ct.IsCancellationRequested)
